@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace WarOfDice
+{
+	public class GUIConfirmRestartState : GUIState{
+		public static string BACK = "back";
+		public static string LOAD = "load";
+
+		private ConfirmationDialog dialog;
+		
+		public GUIConfirmRestartState(GUISkin guiSkin) : base(
+			ConfirmationDialog.DEFAULT_DIALOG_WIDTH, ConfirmationDialog.DEFAULT_DIALOG_HEIGHT, 
+			"ConfirmRestart", guiSkin, Main.UIType.Pause) {
+			
+			dialog = new ConfirmationDialog(width, height, guiSkin, "Are you sure to restart?");
+		}
+		
+		public override string drawGUI() {
+			dialog.drawConfirmationDialog();
+			// Returns LOAD on Yes, BACK on No, and null while the dialog has no answer yet.
+			if(ConfirmationDialog.DialogResponse.Yes.Equals(dialog.getResponse())) {
+				return LOAD;
+			}else if(ConfirmationDialog.DialogResponse.No.Equals(dialog.getResponse())) {
+				return BACK;
+			}
+			
+			return null;
+		}
+	}
+}
