@@ -65,6 +65,13 @@ namespace WarOfDice
             subTasks.Add(subTaskName);
         }
 
+        /// <summary>
+        /// Lets a builder skip its reports on a bar made without its subtask.
+        /// </summary>
+        public bool hasSubTask(String subTaskName) {
+            return taskDrillDown.ContainsKey(subTaskName);
+        }
+
         public void finishTask(String subtaskName) {
             update(subtaskName, 1f);
         }

@@ -28,8 +28,7 @@ namespace WarOfDice
 			if(player.getId() < 0 || player.isHuman){
 				throw new Exception("player.getId() < 0 || player.isHuman");
 			}
-			// With this count at zero the loop never runs, and the plan is always empty.
-			int reinforceCount = 0;
+			int reinforceCount = gameController.getGameStateTracker().getMaxNumConnectedAreas(player);
 			Debug.Log(player + " gets at most " + reinforceCount + " new dice");
 			System.Random rnd = new System.Random();
 			Dictionary<AreaController, int> areaReinforcement = new Dictionary<AreaController, int>();

@@ -32,6 +32,7 @@ namespace WarOfDice
 			if(attackActionSequence == null|| attackActionSequence.Count == 0){
 				// do search in another thread
 				Thread thread = new Thread(generateAttackActionSequence);
+				isThinkingFlag = true;
 				thread.Start();
 			}else{
 				isThinkingFlag = false;

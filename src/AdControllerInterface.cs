@@ -1,0 +1,6 @@
+namespace WarOfDice{
+	public interface AdControllerInterface{
+		void show();
+		void hide();
+	}
+}

@@ -1,0 +1,5 @@
+namespace WarOfDice{
+	public interface PromotionCriteria{
+		bool canPromoteToNextRank();
+	}
+}
