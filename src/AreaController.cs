@@ -143,12 +143,12 @@ namespace WarOfDice
 			}
 			float speed = 1f;// duration
 			float height = 5f;
-			// Bomb i lands on the target's normal location i, so the target must have at least as
-			// many slots as there are bombs.
+			// Bomb i lands on the target's normal location i, wrapping round when there are more
+			// bombs than the target has slots.
 			for (int i = 0; i < bombs.Count; i++) {
 				string movementName = "bomb" + i;
 				GameObjectLobMovement move = new GameObjectLobMovement (bombs [i], speed, height,
-				                                                        targetArea.diceNormalLocations [i]);
+				                                                        targetArea.diceNormalLocations [i % targetArea.diceNormalLocations.Count]);
 				movementCollection.addMovement (movementName, move);
 				movementCollection.startMovement (movementName);
 			}
@@ -572,8 +572,9 @@ namespace WarOfDice
 		{
 			validateAttackerOccupyDefeatedArea (defeatedArea);
 			//only used to fix consistency of game state
-			defeatedArea.addDiceToArea (true, diceList.Count - 1, false, false);
-			destroyDice (diceList.Count - 1, false);
+			int numDiceToMove = Math.Min (defeatedArea.area.capacity, diceList.Count - 1);
+			defeatedArea.addDiceToArea (true, numDiceToMove, false, false);
+			destroyDice (numDiceToMove, false);
 			checkConsistency ();
 			defeatedArea.checkConsistency ();
 		}
