@@ -94,8 +94,8 @@ namespace WarOfDice
 
 		/// <summary>
 		/// This is how much the distance between two moving touches changed this frame, scaled by
-		/// 0.01. Spreading the fingers gives a positive value, which zooms in. The mouse wheel
-		/// alone gives 0 here.
+		/// 0.01. Spreading the fingers gives a positive value, which zooms in. Without a pinch, the
+		/// mouse wheel's axis is the speed, so scrolling up zooms in too.
 		/// </summary>
 		private float getPinchSpeed(){
 			if(Input.touchCount >= 2){
@@ -107,7 +107,7 @@ namespace WarOfDice
 					return zoomSpeed * 0.01f;
 				}
 			}
-			return 0f;
+			return Input.GetAxis("Mouse ScrollWheel");
 		}
 		
 		private void scriptCameraOrbitUpdate(){

@@ -49,10 +49,13 @@ namespace WarOfDice{
 			for(int p = 0; p < playerOrder.Count; p++){
 				List<Area> list = owned[p].GetRange(0, numAreas);
 				int[] dice = new int[numAreas];
+				// In the tutorial every area starts with two dice, so the scripted computer attack
+				// from the computer's first remaining area always has dice to attack with.
+				int least = TutorialController.IS_TUTORIAL ? 2 : 1;
 				for(int i = 0; i < numAreas; i++){
-					dice[i] = 1;
+					dice[i] = least;
 				}
-				for(int extra = numAreas * 3 / 2; extra > 0;){
+				for(int extra = numAreas * 5 / 2 - numAreas * least; extra > 0;){
 					int i = random.Next(numAreas);
 					if(dice[i] < list[i].capacity){
 						dice[i]++;
