@@ -40,7 +40,8 @@ public static class Program {
 		case "wait":
 			// Paced in real time, as the engine's frames are, so that work on the game's own
 			// threads (map loading, computer players thinking) keeps up with the frames.
-			for (int i = 0; i < number(rest) * FRAMES_PER_SECOND && !EngineHost.QuitRequested; i++) {
+			int waitFrames = (int)(number(rest) * FRAMES_PER_SECOND);
+			for (int i = 0; i < waitFrames && !EngineHost.QuitRequested; i++) {
 				EngineHost.RunFrame();
 				System.Threading.Thread.Sleep(1000 / FRAMES_PER_SECOND);
 			}

@@ -287,9 +287,8 @@ namespace UnityEngine{
 	public class ParticleSystem : Component {
 		float startTime = Time.time;
 		public Color startColor = Color.white;
-		public bool isPlaying { get; private set; } = true;
-		public void Play(){ startTime = Time.time; isPlaying = true; }
-		public void Stop(){ isPlaying = false; }
+		public void Play(){ startTime = Time.time; }
+		public void Stop(){}
 		public bool IsAlive(){ return Time.time < startTime + 1; }
 		internal override void cloned(){ Play(); }
 	}
