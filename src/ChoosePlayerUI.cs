@@ -169,6 +169,16 @@ namespace WarOfDice
             // The toggle returns the new state; it is compared with the old one before being
             // stored so the switch can be detected.
             bool multiplayerMode2 = GUILayout.Toggle(multiplayerMode, string.Empty, toggleStyle, GUILayout.Height(buttonHeight), GUILayout.Width(buttonHeight));
+
+            GUIStyle allowMultiHumanPlayer = new GUIStyle(guiSkin.label);
+            allowMultiHumanPlayer.fontSize = 25;
+            allowMultiHumanPlayer.alignment = TextAnchor.MiddleLeft;
+            allowMultiHumanPlayer.richText = true;
+            if (GUILayout.Button("Allow multiple human players", allowMultiHumanPlayer, GUILayout.Height(buttonHeight)))
+            {
+                // The text next to the toggle also flips the mode.
+                multiplayerMode2 = !multiplayerMode;
+            }
             // Leaving multiplayer mode clears every human flag so that at most one human can
             // remain in single-player mode.
             if (multiplayerMode && !multiplayerMode2)
@@ -180,17 +190,6 @@ namespace WarOfDice
                 }
             }
             multiplayerMode = multiplayerMode2;
-
-            GUIStyle allowMultiHumanPlayer = new GUIStyle(guiSkin.label);
-            allowMultiHumanPlayer.fontSize = 25;
-            allowMultiHumanPlayer.alignment = TextAnchor.MiddleLeft;
-            allowMultiHumanPlayer.richText = true;
-            if (GUILayout.Button("Allow multiple human players", allowMultiHumanPlayer, GUILayout.Height(buttonHeight)))
-            {
-                // The text next to the toggle also flips the mode, but this path skips the flag
-                // reset above.
-                multiplayerMode = !multiplayerMode;
-            }
             GUILayout.FlexibleSpace();
             GUILayout.EndHorizontal();
 

@@ -87,13 +87,14 @@ namespace WarOfDice {
                 }
             }
             texture2d.Apply();
-            // The cursor is a 60-texel square centred on the camera's longitude and colatitude.
+            // The cursor is a 60-texel square centred on the camera's projected longitude and
+            // colatitude.
             cursor = new MinimapCursor(Color.black, getCameraPos(), 60, width, height);
         }
 
         public Pixel getCameraPos() {
             SphericalCoordinate cameraCoord = SphericalCoordinate.fromVector3(Camera.main.transform.position);
-            return getTextureCoordinate((int) Math.Round(cameraCoord.getPhiDegree()), (int) Math.Round(cameraCoord.getThetaDegree()));
+            return getProjectionCoordinate(cameraCoord.getPhiDegree(), cameraCoord.getThetaDegree());
         }
 
         /// <summary>

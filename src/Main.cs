@@ -134,8 +134,9 @@ namespace WarOfDice {
                 messageBoard.showMessage(stateMachine.context.currentPlayer.getDisplayName() + "'s turn, please wait");
             }
             // A touch that moved 10 pixels or more in total counts as a drag, probably a camera
-            // pan, and never selects an area.
-            if (UIType.Game.Equals(uiType) && stateMachine.context.isWaitingForHumanDecision() && totalTouchMovement                                                              < 10.0f && weaponSelectionGUIStateMachine.selectionCompleted()) {
+            // pan, and never selects an area; nor does any touch while the tutorial has area
+            // selection turned off.
+            if (UIType.Game.Equals(uiType) && stateMachine.context.isWaitingForHumanDecision() && totalTouchMovement                                                              < 10.0f && weaponSelectionGUIStateMachine.selectionCompleted() && (!TutorialController.IS_TUTORIAL || TutorialController.AREA_SELECTION_ENABLED)) {
                 selectionUpdate();
             } try {
                 stateMachine.update();
@@ -417,6 +418,7 @@ namespace WarOfDice {
                     if (currentDestAreaController.Equals(sourceAreaController)) {
                         //this is to prevent sending dice to itself, result in no dice left in that area
                         deselectLastSelectedArea(false);
+                        return;
                     }
                     if (currentDestAreaController.getDiceCount() >= currentDestAreaController.area.capacity) {
                         messageBoard.showMessage("Cannot add more dice to this area");

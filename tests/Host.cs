@@ -108,14 +108,25 @@ static class Host {
 	/// between screens is running), then clicks it.
 	/// </summary>
 	public static void clickWhenDrawn (string text) {
+		steady(() => drawn(text));
+		click(text);
+	}
+
+	/// <summary>As clickWhenDrawn, but presses the pointer in the middle of the control that pick finds on the screen.</summary>
+	public static void pressWhenDrawn (Func<List<GUIRecord>, GUIRecord> pick) {
+		steady(() => pick(EngineHost.DrawnControls) != null);
+		Rect rect = pick(EngineHost.DrawnControls).rect;
+		press(rect.x + rect.width / 2, rect.y + rect.height / 2);
+	}
+
+	static void steady (Func<bool> condition) {
 		string last = null;
 		until(() => {
 			string screen = string.Join("\n", EngineHost.DrawnControls);
-			bool steady = screen == last && drawn(text);
+			bool steady = screen == last && condition();
 			last = screen;
 			return steady;
 		});
-		click(text);
 	}
 
 	/// <summary>Presses and releases the button at a point of the last screen (GUI coordinates, y down).</summary>

@@ -65,6 +65,13 @@ public class MatchTests {
 		Host.until(() => Host.drawnContaining("Cannot use advanced weapons in multiplayer mode"));
 		Host.click("computer");
 		Host.until(() => Host.drawn("Play"));
+		// Leaving multiplayer mode by its label, as by its toggle, leaves no human chosen.
+		Host.click("Allow multiple human players");
+		Host.until(() => Host.drawn("Random Player") && !Host.drawn("human") && !Host.drawnContaining("Cannot use advanced weapons"));
+		Host.pressWhenDrawn(screen => screen.FirstOrDefault(c => c.kind == "Toggle"));
+		Host.until(() => Host.drawnContaining("Cannot use advanced weapons in multiplayer mode"));
+		Host.click("computer");
+		Host.until(() => Host.drawn("Play"));
 		Host.click("computer");
 		Host.click("Play");
 		Host.until(Host.humanDeciding);
@@ -76,6 +83,17 @@ public class MatchTests {
 		Assert.Equal(1, GameReview.getNumGamesPlayed());
 		Assert.True(Host.drawn("End Turn") && Host.drawn("attackActionIcon"));
 		Assert.False(Host.drawn("Tap to switch"));
+		Host.noExceptions();
+	}
+
+	[Fact]
+	public void PressingTheSecondPlayersIconMakesItTheOnlyHumanAndStartsPlay () {
+		Host.start("world");
+		GameConfig.setNumPlayers(2);
+		Host.pressWhenDrawn(screen => screen.Where(c => c.kind == "Button" && c.text == "computer").ElementAtOrDefault(1));
+		Host.until(Host.humanDeciding);
+		Assert.Equal(new[] { Host.controller().playerOrder[1] }, Host.controller().getHumanPlayers());
+		Assert.False(Armory.isLocked);
 		Host.noExceptions();
 	}
 
@@ -111,7 +129,7 @@ public class MatchTests {
 		Player human = Host.human();
 		int expected = Mathf.Min(Host.tracker().getMaxNumConnectedAreas(human), room(human));
 		int before = population(human);
-		Host.clickWhenDrawn("End Turn");
+		Host.pressWhenDrawn(screen => screen.FirstOrDefault(c => c.text == "End Turn"));
 		Host.until(() => !Host.context().currentPlayer.Equals(human));
 		Assert.Equal(before + expected, population(human));
 		Assert.Equal(expected, Host.context().reinforcementPlans[human].Values.Sum());
@@ -158,15 +176,18 @@ public class MatchTests {
 		// The first Buy button is the Bomb Trap's, for 10 coins.
 		Host.click("Buy");
 		Host.until(() => Host.drawn("Coins: <color=#d35400>90</color>") && Host.drawn("Bomb Trap (6 left)"));
-		Armory.changeBankBalance(-85);
+		// The pointer presses the Buy button it is on: the second is the Redeploy's, for 20 coins.
+		Host.pressWhenDrawn(screen => screen.Where(c => c.text == "Buy").ElementAtOrDefault(1));
+		Host.until(() => Host.drawn("Coins: <color=#d35400>70</color>") && Host.drawn("Redeploy (6 left)") && Host.drawn("Tap to select"));
+		Armory.changeBankBalance(-65);
 		Host.until(() => !Host.drawn("Buy") && Host.drawn("<color=#e74c3c>Not enough money to buy</color>"));
 		Host.clickWhenDrawn("summonActionIcon");
-		Host.until(() => Host.drawn("Redeploy (5 left)") && !Host.drawn("Tap to select"));
+		Host.until(() => Host.drawn("Redeploy (6 left)") && !Host.drawn("Tap to select"));
 		Host.clickWhenDrawn("help");
 		Host.until(() => Host.drawnContaining("<b>Redeploy:</b> Move your dice"));
 		Assert.True(Host.drawn("1. select your area to redeploy dice from\n2. select your area to redeploy dice to"));
 		Host.clickWhenDrawn("OK");
-		Host.until(() => Host.drawn("Tap to switch") && Host.drawn("Redeploy (5 left)"));
+		Host.until(() => Host.drawn("Tap to switch") && Host.drawn("Redeploy (6 left)"));
 		Assert.Equal(5, Armory.getBankBalance());
 		Assert.Equal(6, Armory.getWeaponAmount(WeaponType.Trap));
 		Host.noExceptions();
@@ -178,9 +199,15 @@ public class MatchTests {
 		Player human = Host.human();
 		Area source = Host.controller().map.getAreas().First(a => a.getNeighbours().Any(n => n.capacity < a.capacity));
 		Area target = source.getNeighbours().First(n => n.capacity < source.capacity);
-		Host.own(source, human, source.capacity);
+		Host.own(source, human, 2);
 		Host.own(target, human, 1);
 		selectWeapon("attackActionIcon", "summonActionIcon");
+		// A second tap on the source, which has room left, only cancels the selection.
+		Host.tap(source);
+		Host.tap(source);
+		Assert.False(source.isSelected);
+		Host.noExceptions();
+		Host.own(source, human, source.capacity);
 		Host.tap(source);
 		Assert.Equal("Select target", Host.message());
 		Host.tap(target);
@@ -370,6 +397,10 @@ public class MatchTests {
 		Host.until(() => Host.drawnContaining("1. Touch the area with your green dice") && Host.humanDeciding());
 		tutorialAttack(human, aiFirst);
 		Host.until(() => Host.drawnContaining("Now tap the 'End Turn' button"));
+		// Area selection is off at this prompt: an attack's two taps select nothing and start no fight.
+		tutorialAttack(human, aiFirst);
+		Host.frames(5);
+		Assert.False(Host.context().hasLockedAreas() || Host.controller().map.getAreas().Any(a => a.isSelected));
 		Host.clickWhenDrawn("End Turn");
 		ok("Now you've got your reinforcement");
 		ok("Your opponent has decided to end his turn");
@@ -424,6 +455,17 @@ public class MatchTests {
 		Assert.Equal(Color.black, miniMap.getTexture().GetPixel(cursor.x, cursor.y - 30));
 		Assert.NotEqual(facingBefore, Host.controller().areaControllers.Values.Where(ac => !ac.isBlockedByPlanet()).Select(ac => ac.area).ToHashSet());
 		Assert.Equal(expectedStatusLabels(), statusLabels());
+		// The cursor's centre texel lies on the area in the middle of the screen, near a pole, on
+		// the equator and by longitude 0/360.
+		Dictionary<Area, List<Pixel>> projected = Host.field<Dictionary<Area, List<Pixel>>>(miniMap, "hammerProjectionAreaPixels");
+		foreach (Vector3 direction in new[] { new Vector3(0.1f, 0, 1), new Vector3(-1, 0.3f, 0), new Vector3(1, -0.02f, -0.1f) }) {
+			Vector3 tile = Host.controller().map.getAreas().SelectMany(a => a.geoOrderedTiles).Select(t => t.getCenter()).OrderByDescending(c => Vector3.Dot(c.normalized, direction.normalized)).First();
+			Camera.main.transform.position = tile.normalized * camera.magnitude;
+			Camera.main.transform.LookAt(Host.planet().transform, -Vector3.forward);
+			Host.frames(1);
+			Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(Screen.width / 2, Screen.height / 2, 0)), out RaycastHit hit));
+			Assert.Contains(miniMap.getCameraPos(), projected[Host.controller().map.getAreaById(int.Parse(hit.transform.gameObject.name.Substring(4)))]);
+		}
 		EngineHost.SetScroll(0.2f);
 		Host.frames(1);
 		Assert.True(Camera.main.transform.position.magnitude < camera.magnitude);

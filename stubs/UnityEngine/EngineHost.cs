@@ -82,6 +82,7 @@ namespace UnityEngine{
 				send(b, "LateUpdate");
 			}
 			records.Clear();
+			GUI.beginFrame();
 			foreach (MonoBehaviour b in live){
 				GUI.beginPass();
 				send(b, "OnGUI");

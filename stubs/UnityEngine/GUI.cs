@@ -130,14 +130,44 @@ namespace UnityEngine{
 			return rec;
 		}
 
-		/// <summary>Records the control; true if the pending click names it, which uses the click up.</summary>
+		/// <summary>Records the control; true if the pending click names it, which uses the click up, or if the pointer presses it.</summary>
 		internal static bool press(string kind, string text, Rect r){
 			GUIRecord rec = record(kind, text, r);
 			if (EngineHost.PendingClick == rec.text){
 				EngineHost.PendingClick = null;
 				return true;
 			}
-			return false;
+			return pointerPress(rec);
+		}
+
+		static GUIRecord hot;
+		static bool pointerTaken;
+
+		/// <summary>Called once a frame before the OnGUI passes: a new press forgets the last one.</summary>
+		internal static void beginFrame(){
+			pointerTaken = false;
+			if (Input.down){
+				hot = null;
+			}
+		}
+
+		/// <summary>
+		/// The first button or toggle drawn under the pointer in a frame takes the pointer: it
+		/// becomes hot when the button goes down over it, and is pressed when the button comes up
+		/// over it again.
+		/// </summary>
+		static bool pointerPress(GUIRecord rec){
+			if (pointerTaken || !(Input.down || Input.up) || !rec.rect.Contains(new Vector2(Input.mouse.x, Screen.height - Input.mouse.y))){
+				return false;
+			}
+			pointerTaken = true;
+			if (Input.down){
+				hot = rec;
+				return false;
+			}
+			bool pressed = hot != null && hot.kind == rec.kind && hot.text == rec.text;
+			hot = null;
+			return pressed;
 		}
 
 		internal static string nameOf(Texture t){ return t is null ? "" : t.name; }
