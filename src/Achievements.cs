@@ -48,11 +48,14 @@ class Achievements {
 	public static void updateAchievementsGameWinCount(string mapName, int numPlayers){
 		
 		// The read count already includes the legacy Earth key, so the first write after an
-		// upgrade folds that legacy total into the new key.
+		// upgrade folds that legacy total into the new key and clears the legacy key.
 		int count = getAchievementsGameWinCount(mapName, numPlayers);
 		
 		PlayerPrefs.SetInt(achievementsGameWinCountKey(mapName, numPlayers),
 			count + 1);
+		if (MapName.EARTH.Equals(mapName)){
+			PlayerPrefs.SetInt(ACHIEVEMENTS_GAME_WIN_COUNT + numPlayers, 0);
+		}
 		
 		// Rank and map unlock state are cached, so they must be rebuilt after every recorded win.
 		PlayerRankManager.update();

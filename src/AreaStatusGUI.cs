@@ -109,11 +109,13 @@ namespace WarOfDice
 		/// <summary>
 		/// Builds a texture one pixel per unit of capacity and 5 rows tall. Row 4 fills the first
 		/// diceCount pixels with the owner's colour and the rest with black, so 3 of 8 gives 3
-		/// coloured and 5 black. A new texture is made on every call.
+		/// coloured and 5 black. A new texture is made on every call, and the previous one is
+		/// destroyed.
 		/// </summary>
 		private void updateTexture2d(int diceCount, int capacity, Color color){
 			int textureWidth = capacity;
 			int textureHeight = 5;
+			Object.Destroy(areaStatusBarTexture);
 			areaStatusBarTexture = new Texture2D(textureWidth, textureHeight, TextureFormat.RGBA32, false, false);
 			for(int i = 0; i < textureWidth; i++){
 				// the last row shows the dice in the colour of the occupying player

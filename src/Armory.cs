@@ -108,9 +108,7 @@ namespace WarOfDice{
 				Debug.Log("Cap weapon capacity at " + MAX_WEAPON_CAPACITY);
 			}
 			
-			// This writes "WeaponCapacity_" while amounts use "WeaponAmount_", so it does not
-			// change what getWeaponAmount returns.
-			PlayerPrefs.SetInt("WeaponCapacity_" + type, newAmount);
+			setWeaponAmount(type, newAmount);
 		}
 		
 		
@@ -136,18 +134,18 @@ namespace WarOfDice{
 		
 		public static void useWeapon(WeaponType type){
 			
-			// The lock check comes before the tutorial and Attack shortcuts, so a locked armory
-			// throws even for those.
+			if (WeaponType.Attack.Equals(type)){
+				// Attack is always available.
+				return;
+			}
+			
+			// The lock check comes before the tutorial shortcut, so a locked armory throws even
+			// in the tutorial.
 			checkIsArmoryLocked();
 			
 			
 			if (TutorialController.IS_TUTORIAL){
 				// No limit for tutorial.
-				return;
-			}
-		
-			if (WeaponType.Attack.Equals(type)){
-				// Attack is always available.
 				return;
 			}
 		

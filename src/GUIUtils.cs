@@ -35,8 +35,8 @@ namespace WarOfDice
             GUI.Label(position, text, textStyle);
             position.x = position.x + 1 * 2;
             GUI.Label(position, text, textStyle);
-            // x is back at its original value here; after the y offsets below, y ends one pixel
-            // lower, so the final label is drawn one pixel down.
+            // x is back at its original value here, and y is put back after the y offsets below,
+            // so the final label is drawn at the original position.
             position.x = position.x - 1;
 
 
@@ -44,6 +44,7 @@ namespace WarOfDice
             GUI.Label(position, text, textStyle);
             position.y = position.y + 1 * 2;
             GUI.Label(position, text, textStyle);
+            position.y = position.y - 1;
 
 
 

@@ -41,11 +41,12 @@ namespace WarOfDice{
 			// Time to reach the apex, v/a, e.g. 2 / 4 = 0.5 s.
 			float firstHalfTravelTime = verticalVelocityMagnitude / verticalAccelerationMagnitude;
 			// Fall time from the apex, sqrt(drop / (a/2)), where drop is the start-to-end radius
-			// difference plus (v/a)². Abs keeps the root real when the drop comes out negative.
+			// difference plus the apex height v²/(2a). Abs keeps the root real when the drop comes
+			// out negative.
 			float secondHalfTravelTime = Mathf.Sqrt(
 				Mathf.Abs(
 				(startPosition.magnitude - endPosition.magnitude +
-					 Mathf.Pow(verticalVelocityMagnitude / verticalAccelerationMagnitude, 2)) /
+					 verticalVelocityMagnitude * verticalVelocityMagnitude / (2 * verticalAccelerationMagnitude)) /
 				(0.5f * verticalAccelerationMagnitude)));
 
 			totalTravelTime = firstHalfTravelTime + secondHalfTravelTime;

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace WarOfDice
 {
 	/// <summary>
-	/// The root menu. Each button returns its result immediately, which skips the rest of the
-	/// layout for that frame.
+	/// The root menu. Each button closes the layout group and returns its result immediately,
+	/// which skips the rest of the layout for that frame.
 	/// </summary>
 	public class MainGUIMenuState : GUIState
 	{
@@ -31,6 +31,7 @@ namespace WarOfDice
 			
 			if (GUILayout.Button("Game", GUILayout.Height(buttonHeight)))
 			{
+				GUILayout.EndVertical();
 				return PLAY;
 			}
 			
@@ -38,6 +39,7 @@ namespace WarOfDice
 			
 			if (GUILayout.Button("How To Play", GUILayout.Height(buttonHeight)))
 			{
+				GUILayout.EndVertical();
 				return HOW_TO_PLAY;
 			}
 			
@@ -45,6 +47,7 @@ namespace WarOfDice
 					
 			if (GUILayout.Button("Achievements", GUILayout.Height(buttonHeight)))
 			{
+				GUILayout.EndVertical();
 				return ACHIEVEMENTS;
 			}
 			

@@ -45,15 +45,15 @@ namespace WarOfDice
     }
 
     /// <summary>
-    /// Shifts a texel by a single map width or height. Only one axis is corrected per call, and x
-    /// is checked first.
+    /// Shifts a texel by a single map width, then by a single map height, so both axes are
+    /// corrected.
     /// </summary>
     public Pixel regularize(Pixel pixel) {
       if (pixel.x < 0) {
-        return new Pixel(pixel.x + mapWidth, pixel.y);
+        pixel = new Pixel(pixel.x + mapWidth, pixel.y);
       }
       if (pixel.x >= mapWidth) {
-        return new Pixel(pixel.x - mapWidth, pixel.y);
+        pixel = new Pixel(pixel.x - mapWidth, pixel.y);
       }
       if (pixel.y < 0) {
         return new Pixel(pixel.x, pixel.y + mapHeight);

@@ -42,15 +42,16 @@ namespace WarOfDice{
 		
 		/// <summary>
 		/// Returns 1 only if other is found below this rank in the chain; anything not found,
-		/// including ranks above, gives -1. Ranks match by name alone.
+		/// including ranks above, gives -1. Ranks match as the same rank object, because names
+		/// repeat on every map.
 		/// </summary>
 		private int compareTo(PlayerRank other){
-			if (name.Equals(other.name)){
+			if (this == other){
 				return 0;
 			}
 			
 			for (PlayerRank currRank = lowerRank; currRank != null; currRank = currRank.lowerRank){
-				if (currRank.name.Equals(other.name)){
+				if (currRank == other){
 					return 1;
 				}
 			}

@@ -87,8 +87,9 @@ namespace WarOfDice
 		}
 		
 		/// <summary>
-		/// Each area starts at weight 1 and gains 100 for each die on every neighbouring enemy area
-		/// with a positive id. Areas far from enemies keep a small chance of being picked.
+		/// Each area starts at weight 1 and gains 100 for each die on every neighbouring area of
+		/// another player (not the neutral one, id -1). Areas far from enemies keep a small chance
+		/// of being picked.
 		/// </summary>
 		private Dictionary<AreaController, int>  getReinforcementAreaWeight(List <AreaController> areas, Player player){
 			Dictionary<AreaController, int> areaWeights = new Dictionary<AreaController, int>();
@@ -99,7 +100,7 @@ namespace WarOfDice
 				
 				foreach(Area neighbour in aC.area.getNeighbours()){
 					if(!gameController.getGameStateTracker().areaIsOwnedByPlayer(neighbour, player) && 
-					   gameController.getGameStateTracker().getAreaOwner(neighbour).getId() > 0){
+					   gameController.getGameStateTracker().getAreaOwner(neighbour).getId() >= 0){
 						// put strong weight on the enemy neighbours
 						areaWeight += (gameController.getGameStateTracker().getAreaPopulation(neighbour)*100);
 					}

@@ -36,19 +36,18 @@ namespace WarOfDice
 			// The slider's own return value is discarded. The value is set only by updateSlider
 			// from the mouse position.
 			GUILayout.HorizontalSlider (value, MIN, MAX);
+			updateSlider ();
 			GUILayout.Label (maxLabel, guiStyle, GUILayout.Width(maxLabelWidth));
 			
 			GUILayout.Space (10);
 			GUILayout.EndHorizontal ();
-			
-			updateSlider ();
 		}
 		
 		public void updateSlider () {
 			
 			if (Input.GetMouseButton(0)) {
-				// GetLastRect is the rect of the max label, because that label is the last layout
-				// element before this call.
+				// GetLastRect is the slider's rect, because the slider is the last layout element
+				// before this call.
 				Rect r = GUILayoutUtility.GetLastRect ();
 				if (r.Contains (Event.current.mousePosition)) {
 					// Maps the pointer's x within the rect to the range 0..1. This only holds

@@ -50,7 +50,7 @@ namespace WarOfDice{
 						GUILayout.FlexibleSpace();
 						// DONE is returned only on the frame the button is clicked; other frames
 						// return null. Without a button, this state never produces DONE itself.
-						if (GUILayout.Button("OK", GUILayout.Width(120), GUILayout.Height(60))){
+						if (GUILayout.Button("OK", okBtnStyle, GUILayout.Width(120), GUILayout.Height(60))){
 							result = DONE;
 						}
 						GUILayout.FlexibleSpace();

@@ -276,7 +276,7 @@ public class MatchTests {
 		Assert.True(GameConfig.getShowStatusInfo());
 		Rect slider = EngineHost.DrawnControls.First(c => c.kind == "Slider").rect;
 		Host.press(slider.x + slider.width * 0.9f, slider.y + slider.height / 2);
-		Assert.InRange(GameConfig.getCameraSpeed(), CameraControl.MIN_CAMEAR_SPEED + 0.5f * (CameraControl.MAX_CAMEAR_SPEED - CameraControl.MIN_CAMEAR_SPEED), CameraControl.MAX_CAMEAR_SPEED);
+		Assert.InRange(GameConfig.getCameraSpeed(), CameraControl.MIN_CAMEAR_SPEED + 0.85f * (CameraControl.MAX_CAMEAR_SPEED - CameraControl.MIN_CAMEAR_SPEED), CameraControl.MAX_CAMEAR_SPEED);
 		Host.clickWhenDrawn("Back");
 		Host.clickWhenDrawn("Resume");
 		Host.until(() => firstMain.uiType == Main.UIType.Game && Host.drawn("End Turn"));

@@ -162,6 +162,23 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void ADieLobbedUpFallsBackOntoItsEndBeforeItSnapsThere () {
+		Host.start("MainUI");
+		GameObject die = new GameObject("die");
+		die.transform.position = new Vector3(0, 0, 10);
+		// Thrown up at 2 against 4, it rises 0.5 in 0.5 s and takes as long to fall back.
+		GameObjectLobMovement lob = new GameObjectLobMovement(die, 2, 4, die.transform.position);
+		lob.startMovement();
+		float height = 0;
+		while (!lob.ended) {
+			height = die.transform.position.magnitude - 10;
+			Host.frames(1);
+			lob.update();
+		}
+		Assert.InRange(height, 0, 0.1f);
+	}
+
+	[Fact]
 	public void ArmoryAwardsVictoriesAndRefusesPurchasesWithoutCoinsOrRoom () {
 		Host.start("MainUI");
 		Assert.Equal(new[] { 60, 30, 20, 10 }, new[] { Armory.getVictoryAward(MapName.MARS, 4), Armory.getVictoryAward(MapName.SATURN, 2),
@@ -178,7 +195,8 @@ public class RuleTests {
 		Assert.Throws<Exception>(() => Armory.buyWeapon(WeaponType.Redeploy));
 		Assert.Equal(100, Armory.getBankBalance());
 
-		Assert.Throws<Exception>(() => Armory.useWeapon(WeaponType.Attack));
+		Armory.useWeapon(WeaponType.Attack);
+		Assert.Throws<Exception>(() => Armory.useWeapon(WeaponType.Trap));
 		Armory.isLocked = false;
 		Armory.useWeapon(WeaponType.Trap);
 		Assert.Equal(4, Armory.getWeaponAmount(WeaponType.Trap));
@@ -201,12 +219,15 @@ public class RuleTests {
 		PlayerPrefs.SetInt("GameWinCount3", 1);
 		PlayerRankManager.update();
 		Assert.Equal("Sergeant", PlayerRankManager.getRankOnMap(MapName.EARTH).name);
+		// The next win takes the older count in once.
+		Achievements.updateAchievementsGameWinCount(MapName.EARTH, 3);
+		Assert.Equal(2, Achievements.getAchievementsGameWinCount(MapName.EARTH, 3));
 		Achievements.updateAchievementsGameWinCount(MapName.EARTH, 8);
 		rank = PlayerRankManager.getRankOnMap(MapName.EARTH);
 		Assert.Equal(("General", 8), (rank.name, rank.maxNumPlayers));
 		Assert.Equal("Private", PlayerRankManager.getRankOnMap(MapName.MOON).name);
 		Assert.False(PlayerRankManager.isMapUnlocked(MapName.MARS));
-		Assert.Equal(3, Achievements.getAchievementGameWinTotalCount(MapName.EARTH));
+		Assert.Equal(4, Achievements.getAchievementGameWinTotalCount(MapName.EARTH));
 	}
 
 	/// <summary>A 3 by 3 grid of square tiles with shared corners, counter-clockwise as the planet's tiles.</summary>
