@@ -10,48 +10,48 @@ namespace WarOfDice {
     /// </summary>
     public class Main : MonoBehaviour {
         public enum UIType{Game, Pause};
-        AudioClip  touchAudioClip;
-        GUIMovementCollection  guiMovementCollection = new GUIMovementCollection();
-        GameInitializer  gameInitializer;
-        GameController  gameController;
-        public GameObject  cameraObject;
-        Area  lastSelectedArea;
-        public GUISkin  guiSkin;
-        StateMachine  stateMachine;
-        MiniMap  miniMap;
-        Dictionary<Player, PlayerUI>  playerUIs;
-        Texture2D  menuBtnTexture;
-        Texture2D  doneBtnTexture;
-        Vector2  lastTouchPosition;
-        float  totalTouchMovement;
-        bool  lastFrameTouched;
-        GUIGameMenuStateMachine  guiGameMenuStateMachine;
-        WeaponSelectionGUIStateMachine  weaponSelectionGUIStateMachine;
-        List<FireworkEffect>  fireworks = new List<FireworkEffect>();
-        SingleMessageBoard  messageBoard;
-        bool  gameInitialized;
-        LoadingBar  loadingBar;
-        ChoosePlayerUI  choosePlayerUI;
-        bool  achievementUpdated;
-        bool  countAchievements;
-        AdControllerInterface  loadingTimeAdController;
-        public Main.UIType  uiType;
+        AudioClip touchAudioClip;
+        GUIMovementCollection guiMovementCollection = new GUIMovementCollection();
+        GameInitializer gameInitializer;
+        GameController gameController;
+        public GameObject cameraObject;
+        Area lastSelectedArea;
+        public GUISkin guiSkin;
+        StateMachine stateMachine;
+        MiniMap miniMap;
+        Dictionary<Player, PlayerUI> playerUIs;
+        Texture2D menuBtnTexture;
+        Texture2D doneBtnTexture;
+        Vector2 lastTouchPosition;
+        float totalTouchMovement;
+        bool lastFrameTouched;
+        GUIGameMenuStateMachine guiGameMenuStateMachine;
+        WeaponSelectionGUIStateMachine weaponSelectionGUIStateMachine;
+        List<FireworkEffect> fireworks = new List<FireworkEffect>();
+        SingleMessageBoard messageBoard;
+        bool gameInitialized;
+        LoadingBar loadingBar;
+        ChoosePlayerUI choosePlayerUI;
+        bool achievementUpdated;
+        bool countAchievements;
+        AdControllerInterface loadingTimeAdController;
+        public Main.UIType uiType;
         /// <summary>
         /// Runs once before the first Update. The heavy setup is left to
         /// waitingForGameInitialization, which polls the initializer every frame.
         /// </summary>
-        void  Start () {
+        void Start () {
             MainUI.INITIAL_UI = MainUI.InitialUI.Play;
             // Keeps the screen on during long computer turns, when the player is not touching the
             // device.
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
             Debug.Log("Start main scene");
             GUIConfig.guiSkin = guiSkin;
-            String  title = TutorialController.IS_TUTORIAL ? "Creating Tutorial" : "Creating Game";
-            Color  color = new Color(0.20392157f, 0.59607846f, 0.85882354f, 1.0f);
+            String title = TutorialController.IS_TUTORIAL ? "Creating Tutorial" : "Creating Game";
+            Color color = new Color(0.20392157f, 0.59607846f, 0.85882354f, 1.0f);
             // The bar is 70% of the reference GUI width and 60 units tall. The third argument is
             // half the reference height.
-            loadingBar = new LoadingBar(title, (int)(GUIConfig.ORIGINAL_WIDTH * 0.7f), 60, GUIConfig                                                                                                                                           .ORIGINAL_HEIGHT / 2, color, Color.grey);
+            loadingBar = new LoadingBar(title, (int)(GUIConfig.ORIGINAL_WIDTH * 0.7f), 60, GUIConfig.ORIGINAL_HEIGHT / 2, color, Color.grey);
             guiGameMenuStateMachine = new GUIGameMenuStateMachine(guiSkin);
             gameInitializer = new GameInitializer(getNumPlayers(), gameObject, loadingBar);
             menuBtnTexture = (Texture2D)Resources.Load("menu");
@@ -71,7 +71,7 @@ namespace WarOfDice {
         /// also returns early, except in the tutorial, where the first player is made human at
         /// once.
         /// </summary>
-        void  Update () {
+        void Update () {
             if (waitingForGameInitialization()) {
                 return;
             }
@@ -83,18 +83,18 @@ namespace WarOfDice {
             // return repeats every frame while the choose-player UI is still open.
             if (gameController.getHumanPlayers() == null) {
                 if (TutorialController.IS_TUTORIAL) {
-                    Player  player = gameController.playerOrder[0];
+                    Player player = gameController.playerOrder[0];
                     gameController.setHumanPlayers(player);
                     // In the tutorial the camera is centred on the human player's first occupied
                     // area so the player starts looking at their own land.
-                    selectAreaMoveCamera(gameController.getGameStateTracker().getOccupiedAreas(player)                                                                            [0]);
+                    selectAreaMoveCamera(gameController.getGameStateTracker().getOccupiedAreas(player)[0]);
                     if (loadingTimeAdController != null) {
                         loadingTimeAdController.hide();
                     }
                 }
                 else if (choosePlayerUI.done) {
                     gameController.setHumanPlayers(choosePlayerUI.getHumanPlayers());
-                    foreach (Player  player in  gameController.getHumanPlayers()) {
+                    foreach (Player player in gameController.getHumanPlayers()) {
                         player.setDisplayName(player.getDisplayName() + " (You)");
                     }
                     // Achievements and coin awards count only when exactly one human plays. Wins
@@ -116,7 +116,7 @@ namespace WarOfDice {
             // Created lazily because it needs stateMachine.context, which only exists after
             // initialization.
             if (weaponSelectionGUIStateMachine == null) {
-                weaponSelectionGUIStateMachine = new WeaponSelectionGUIStateMachine(guiSkin, stateMachine                                                                                                                                         .context);
+                weaponSelectionGUIStateMachine = new WeaponSelectionGUIStateMachine(guiSkin, stateMachine.context);
             }
             guiGameMenuStateMachine.update();
             weaponSelectionGUIStateMachine.update();
@@ -127,7 +127,7 @@ namespace WarOfDice {
             }
             updateTouchState();
             // A short press that is still held down asks the weapon selection UI to close.
-            weaponSelectionGUIStateMachine.getContext().exitSelection = isShortTouch() && (Input.GetMouseButton                                                                                                   (0) || Input.touchCount > 0);
+            weaponSelectionGUIStateMachine.getContext().exitSelection = isShortTouch() && (Input.GetMouseButton(0) || Input.touchCount > 0);
             // Tapping during a computer turn only explains why nothing happens. Selection below is
             // gated on a human decision.
             if (isShortTouch() && lastFrameTouched && !stateMachine.context.currentPlayer.isHuman) {
@@ -136,7 +136,7 @@ namespace WarOfDice {
             // A touch that moved 10 pixels or more in total counts as a drag, probably a camera
             // pan, and never selects an area; nor does any touch while the tutorial has area
             // selection turned off.
-            if (UIType.Game.Equals(uiType) && stateMachine.context.isWaitingForHumanDecision() && totalTouchMovement                                                              < 10.0f && weaponSelectionGUIStateMachine.selectionCompleted() && (!TutorialController.IS_TUTORIAL || TutorialController.AREA_SELECTION_ENABLED)) {
+            if (UIType.Game.Equals(uiType) && stateMachine.context.isWaitingForHumanDecision() && totalTouchMovement < 10.0f && weaponSelectionGUIStateMachine.selectionCompleted() && (!TutorialController.IS_TUTORIAL || TutorialController.AREA_SELECTION_ENABLED)) {
                 selectionUpdate();
             } try {
                 stateMachine.update();
@@ -157,7 +157,7 @@ namespace WarOfDice {
         /// Hides the loading ad when the scene is torn down so it does not stay on top of the next
         /// scene.
         /// </summary>
-        void  OnDestroy () {
+        void OnDestroy () {
             if (loadingTimeAdController != null) {
                 loadingTimeAdController.hide();
             }
@@ -168,7 +168,7 @@ namespace WarOfDice {
         /// a new press and is kept after release, so the release frame can still be judged short or
         /// long.
         /// </summary>
-        void  updateTouchState () {
+        void updateTouchState () {
             // In the tutorial, when area selection is disabled, the state is frozen and taps are
             // neither tracked nor reset.
             if (TutorialController.IS_TUTORIAL && !TutorialController.AREA_SELECTION_ENABLED) {
@@ -176,7 +176,7 @@ namespace WarOfDice {
             }
             if (Input.GetMouseButton(0)) {
                 if (lastFrameTouched) {
-                    totalTouchMovement += Vector2.Distance((Vector2)Input.mousePosition, lastTouchPosition                                                                                               );
+                    totalTouchMovement += Vector2.Distance((Vector2)Input.mousePosition, lastTouchPosition);
                 }
                 else {
                     totalTouchMovement = 0;
@@ -195,17 +195,17 @@ namespace WarOfDice {
         /// board exactly once, guarded by gameInitialized. Both Update and OnGUI call it, and
         /// whichever runs first does the setup.
         /// </summary>
-        bool  waitingForGameInitialization () {
+        bool waitingForGameInitialization () {
             if (gameInitializer == null) {
                 return true;
             }
             if (gameInitializer.isInitialized()) {
                 if (!gameInitialized) {
                     gameController = gameInitializer.getGameController();
-                    System.Diagnostics.Stopwatch  watch = new System.Diagnostics.Stopwatch();
+                    System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
                     watch.Start();
-                    AreaCreator  areaCreator = new AreaCreator(gameObject, gameController.map);
-                    Material  material = Maps.getCurrentMapMaterial();
+                    AreaCreator areaCreator = new AreaCreator(gameObject, gameController.map);
+                    Material material = Maps.getCurrentMapMaterial();
                     // Area controllers must exist before populateDataToAreaControllers and
                     // loadDice, which fill them in.
                     gameController.areaControllers = areaCreator.createAreaControllers(material);
@@ -236,10 +236,10 @@ namespace WarOfDice {
                     watch.Reset();
                     watch.Start();
                     playerUIs = new Dictionary<Player, PlayerUI>();
-                    foreach (Player  player in gameController.players.Values) {
+                    foreach (Player player in gameController.players.Values) {
                         // Each PlayerUI is given the total area count, so it has the size of the
                         // whole map.
-                        PlayerUI  playerUI = new PlayerUI(gameController.getGameStateTracker(), player, gameController                                                                                           .areaControllers.Count);
+                        PlayerUI playerUI = new PlayerUI(gameController.getGameStateTracker(), player, gameController.areaControllers.Count);
                         playerUIs[player] = playerUI;
                         player.playerUI = playerUI;
                     }
@@ -250,7 +250,7 @@ namespace WarOfDice {
                     stateMachine.context.currentPlayer = gameController.playerOrder[0];
                     // Colours and dice visibility are only correct once owners and player UIs
                     // exist, so this pass runs after both.
-                    foreach (AreaController  areaController in gameController.areaControllers.Values) {
+                    foreach (AreaController areaController in gameController.areaControllers.Values) {
                         areaController.updateColor();
                         areaController.updateDiceVisibility();
                     }
@@ -281,13 +281,13 @@ namespace WarOfDice {
         /// </summary>
         Area getTouchedArea () {
             if (Input.GetMouseButtonUp(0)) {
-                RaycastHit  hit = new RaycastHit();
-                Ray  ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+                RaycastHit hit = new RaycastHit();
+                Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit)) {
                     // Objects hit by the ray are matched by name. Only names starting with "area"
                     // map to an area.
-                    String  replacement = hit.transform.gameObject.name;
-                    Area  area = getAreaByName(replacement);
+                    String replacement = hit.transform.gameObject.name;
+                    Area area = getAreaByName(replacement);
                     if (area != null) {
                         return area;
                     }
@@ -309,7 +309,7 @@ namespace WarOfDice {
         /// never selectable.
         /// </summary>
         void selectionUpdate () {
-            Area  area = getTouchedArea();
+            Area area = getTouchedArea();
             if (area == null) {
                 return;
             }
@@ -322,7 +322,7 @@ namespace WarOfDice {
             if (area.getId() == -1) {
                 throw new Exception("Selected area cannot have id=-1!");
             }
-            WeaponType  weaponType = weaponSelectionGUIStateMachine.getContext().currentWeapon;
+            WeaponType weaponType = weaponSelectionGUIStateMachine.getContext().currentWeapon;
             if (WeaponType.Attack.Equals(weaponType) || WeaponType.Kamikaze.Equals(weaponType)) {
                 sourceTargetSelectionUpdate(area, weaponType);
             }
@@ -363,7 +363,7 @@ namespace WarOfDice {
             }
             else {
                 if (lastSelectedArea != null) {
-                    if (area.getNeighbours().Contains(lastSelectedArea) && gameController.getGameStateTracker                                                                              ().getAreaPopulation(lastSelectedArea) > 1) {
+                    if (area.getNeighbours().Contains(lastSelectedArea) && gameController.getGameStateTracker().getAreaPopulation(lastSelectedArea) > 1) {
                         attackerTargetSelected(area, weaponType);
                     }
                     else if (isShortTouch()) {
@@ -384,7 +384,7 @@ namespace WarOfDice {
         /// </summary>
         void trapSelectionUpdate (Area area) {
             if (areaBelongsToCurrentHumanPlayer(area)) {
-                if (!gameController.areaControllers[area].getHasLandmine() && Armory.getWeaponAmount(WeaponType                                                                                         .Trap) > 0) {
+                if (!gameController.areaControllers[area].getHasLandmine() && Armory.getWeaponAmount(WeaponType.Trap) > 0) {
                     messageBoard.showMessage("A bomb trap is deployed successfully");
                     gameController.areaControllers[area].createBombTrap();
                     useWeapon(WeaponType.Trap);
@@ -402,7 +402,7 @@ namespace WarOfDice {
         void redeploySelectionUpdate (Area area) {
             if (areaBelongsToCurrentHumanPlayer(area)) {
                 if (lastSelectedArea == null) {
-                    AreaController  destAreaController = gameController.areaControllers[area];
+                    AreaController destAreaController = gameController.areaControllers[area];
                     if (destAreaController.getDiceCount() > 1) {
                         selectArea(destAreaController.area);
                         markAllRedeploymentTargets(destAreaController.area);
@@ -413,8 +413,8 @@ namespace WarOfDice {
                     }
                 }
                 else {
-                    AreaController  currentDestAreaController = gameController.areaControllers[area];
-                    AreaController  sourceAreaController = gameController.areaControllers[lastSelectedArea];
+                    AreaController currentDestAreaController = gameController.areaControllers[area];
+                    AreaController sourceAreaController = gameController.areaControllers[lastSelectedArea];
                     if (currentDestAreaController.Equals(sourceAreaController)) {
                         //this is to prevent sending dice to itself, result in no dice left in that area
                         deselectLastSelectedArea(false);
@@ -423,13 +423,13 @@ namespace WarOfDice {
                     if (currentDestAreaController.getDiceCount() >= currentDestAreaController.area.capacity) {
                         messageBoard.showMessage("Cannot add more dice to this area");
                     }
-                    else if (areaBelongsToCurrentHumanPlayer(lastSelectedArea) && gameController.getGameStateTracker                                                                     ().getConnectedAreas(area).Contains(lastSelectedArea)) {
+                    else if (areaBelongsToCurrentHumanPlayer(lastSelectedArea) && gameController.getGameStateTracker().getConnectedAreas(area).Contains(lastSelectedArea)) {
                         // The source always keeps one die. Example: a source with 5 dice and a
                         // destination with 6 of capacity 8 means 4 are wanted and the cap cuts
                         // this to 8-6 = 2.
-                        int  diceCountToSend = sourceAreaController.getDiceCount() - 1;
-                        if (currentDestAreaController.getDiceCount() + diceCountToSend > currentDestAreaController.area                                                                                  .capacity) {
-                            diceCountToSend = currentDestAreaController.area.capacity - currentDestAreaController.getDiceCount                                                                                     ();
+                        int diceCountToSend = sourceAreaController.getDiceCount() - 1;
+                        if (currentDestAreaController.getDiceCount() + diceCountToSend > currentDestAreaController.area.capacity) {
+                            diceCountToSend = currentDestAreaController.area.capacity - currentDestAreaController.getDiceCount();
                         }
                         // Dice move one at a time. redeployOneDice is called with false on each
                         // move.
@@ -461,7 +461,7 @@ namespace WarOfDice {
             if (!area.getNeighbours().Contains(lastSelectedArea)) {
                 throw new Exception("!area.getNeighbours().Contains(lastSelectedArea)");
             }
-            AreaController  attackAreaController = gameController.areaControllers[lastSelectedArea];
+            AreaController attackAreaController = gameController.areaControllers[lastSelectedArea];
             // Tapping again while dice are still moving does nothing. The selection is kept, so
             // the player can retry when they stop.
             if (attackAreaController.hasMovingParts()) {
@@ -526,7 +526,7 @@ namespace WarOfDice {
         }
 
         void selectAreaMoveCamera (Area area) {
-            Vector3  cameraPos = gameController.areaControllers[area].getDiceStackLocation();
+            Vector3 cameraPos = gameController.areaControllers[area].getDiceStackLocation();
             cameraObject.GetComponent<CameraControl>().setDesiredPosition(cameraPos);
         }
 
@@ -538,7 +538,7 @@ namespace WarOfDice {
             if (!areaName.StartsWith("area")) {
                 return null;
             }
-            int  id = int.Parse(areaName.Replace("area", String.Empty));
+            int id = int.Parse(areaName.Replace("area", String.Empty));
             return gameController.map.getAreaById(id);
         }
 
@@ -554,23 +554,23 @@ namespace WarOfDice {
         /// Now:" with a larger icon, and the second "Next:".
         /// </summary>
         void drawPlayerStatus () {
-            List<Player>  playerList = new List<Player>();
-            int  currentPlayerIndex = gameController.playerOrder.IndexOf(stateMachine.context.currentPlayer);
+            List<Player> playerList = new List<Player>();
+            int currentPlayerIndex = gameController.playerOrder.IndexOf(stateMachine.context.currentPlayer);
             // The modulo brings indices past the end back to the start, so every player appears
             // exactly once.
             for ( var j = currentPlayerIndex; j < gameController.playerOrder.Count + currentPlayerIndex; j++) {
                 playerList.Add(gameController.playerOrder[j % gameController.playerOrder.Count]);
             }
-            GUIStyle  style = new GUIStyle(guiSkin.label);
-            int  xPos = 10;
-            int  yPos = 15;
-            int  width = 400;
-            int  height = 415;
-            var  rect = new Rect(xPos, yPos, width, height);
+            GUIStyle style = new GUIStyle(guiSkin.label);
+            int xPos = 10;
+            int yPos = 15;
+            int width = 400;
+            int height = 415;
+            var rect = new Rect(xPos, yPos, width, height);
             GUILayout.BeginArea(rect);
             GUILayout.BeginVertical();
             for ( var index = 0; index < playerList.Count; index++) {
-                int  iconSize = 30;
+                int iconSize = 30;
                 if (index == 0) {
                     style.fontSize = 20;
                     style.fontStyle = FontStyle.Bold;
@@ -583,17 +583,17 @@ namespace WarOfDice {
                     GUILayout.Label("Next:", style);
                 }
                 GUILayout.BeginHorizontal();
-                Player  player = playerList[index];
-                PlayerUI  playerUI = playerUIs[player];
-                var  imageStyle = new GUIStyle(guiSkin.label);
+                Player player = playerList[index];
+                PlayerUI playerUI = playerUIs[player];
+                var imageStyle = new GUIStyle(guiSkin.label);
                 imageStyle.stretchHeight = true;
                 imageStyle.stretchWidth = true;
                 GUILayout.Space(20f);
                 if (player.isHuman) {
-                    GUILayout.Label(playerUI.getHumanIcon(), imageStyle, GUILayout.Width(iconSize), GUILayout.Height                                                                                               (iconSize));
+                    GUILayout.Label(playerUI.getHumanIcon(), imageStyle, GUILayout.Width(iconSize), GUILayout.Height(iconSize));
                 }
                 else {
-                    GUILayout.Label(playerUI.getComputerIcon(), imageStyle, GUILayout.Width(iconSize), GUILayout.Height                                                                                                   (iconSize));
+                    GUILayout.Label(playerUI.getComputerIcon(), imageStyle, GUILayout.Width(iconSize), GUILayout.Height(iconSize));
                 }
                 GUILayout.Space(5f);
                 if (index == 0) {
@@ -606,9 +606,9 @@ namespace WarOfDice {
                 }
                 style.alignment = TextAnchor.MiddleLeft;
                 style.richText = true;
-                int  nameWidth = 200;
+                int nameWidth = 200;
                 // The number after each name is that player's largest group of connected areas.
-                string  playerStr = player.getDisplayName() + ": " + gameController.getGameStateTracker().getMaxNumConnectedAreas                                                                             (player);
+                string playerStr = player.getDisplayName() + ": " + gameController.getGameStateTracker().getMaxNumConnectedAreas(player);
                 GUILayout.Label(playerStr, style, GUILayout.Width(nameWidth), GUILayout.Height(iconSize));
                 GUILayout.Space(5f);
                 GUILayout.EndHorizontal();
@@ -629,15 +629,15 @@ namespace WarOfDice {
                 loadingBar.onGUI();
                 return;
             }
-            foreach (AreaController  areaController in sortedAreaControllerByGUIOrder()) {
+            foreach (AreaController areaController in sortedAreaControllerByGUIOrder()) {
                 areaController.onGUI();
             }
-            int  miniMapWidth = 130;
-            int  miniMapHeight = miniMapWidth * 2;
-            int  margin = 5;
+            int miniMapWidth = 130;
+            int miniMapHeight = miniMapWidth * 2;
+            int margin = 5;
             // The rectangle is miniMapHeight wide and miniMapWidth tall, so 260 by 130, drawn at
             // the bottom left with a margin of 5.
-            GUI.DrawTexture(new Rect(10, GUIConfig.ORIGINAL_HEIGHT - miniMapWidth - margin, miniMapHeight, miniMapWidth                                                                                  ), miniMap.getTexture());
+            GUI.DrawTexture(new Rect(10, GUIConfig.ORIGINAL_HEIGHT - miniMapWidth - margin, miniMapHeight, miniMapWidth), miniMap.getTexture());
             if (choosePlayerUI == null) {
                 return;
             }
@@ -646,7 +646,7 @@ namespace WarOfDice {
                 return;
             }
             drawPlayerStatus();
-            foreach (Player  player in gameController.playerOrder) {
+            foreach (Player player in gameController.playerOrder) {
                 player.guiMovementCollection.onGUI();
             }
             guiMovementCollection.onGUI();
@@ -656,7 +656,7 @@ namespace WarOfDice {
             }
             // Weapon choice is offered only when a human must decide, no sub-machine is running
             // and nothing on the board is moving.
-            if (stateMachine.context.isWaitingForHumanDecision() && stateMachine.context.subMachinePool.Count                                                                 == 0 && !gameController.hasMovingParts()) {
+            if (stateMachine.context.isWaitingForHumanDecision() && stateMachine.context.subMachinePool.Count == 0 && !gameController.hasMovingParts()) {
                 weaponSelectionGUIStateMachine.onGUI();
                 if (weaponSelectionGUIStateMachine.isActionChanged()) {
                     cancelAllTargetIndicators();
@@ -680,16 +680,16 @@ namespace WarOfDice {
         /// behind.
         /// </summary>
         List<AreaController> sortedAreaControllerByGUIOrder () {
-            List<KeyValuePair<AreaController, float>>  dotList = new List<KeyValuePair<AreaController, float>>();
-            foreach (AreaController  areaController in gameController.areaControllers.Values) {
-                Vector3  areaNormalized = areaController.getDiceStackLocation();
-                Vector3  cameraNormalized = Camera.main.transform.position.normalized;
-                dotList.Add(new KeyValuePair<AreaController, float>(areaController, Vector3.Dot(areaNormalized,                                                                                               cameraNormalized)));
+            List<KeyValuePair<AreaController, float>> dotList = new List<KeyValuePair<AreaController, float>>();
+            foreach (AreaController areaController in gameController.areaControllers.Values) {
+                Vector3 areaNormalized = areaController.getDiceStackLocation();
+                Vector3 cameraNormalized = Camera.main.transform.position.normalized;
+                dotList.Add(new KeyValuePair<AreaController, float>(areaController, Vector3.Dot(areaNormalized, cameraNormalized)));
             }
             dotList.Sort((firstPair, nextPair) => {
                 return firstPair.Value.CompareTo(nextPair.Value);
             } );
-            var  result = new List<AreaController>();
+            var result = new List<AreaController>();
             foreach (KeyValuePair<AreaController, float> pair in dotList) {
                 result.Add(pair.Key);
             }
@@ -698,14 +698,14 @@ namespace WarOfDice {
 
         void showRoundId () {
             if (stateMachine.context.history.getLastEvent() != null) {
-                int  xPos = GUIConfig.ORIGINAL_WIDTH - 150;
-                int  yPos = 70;
-                int  width = 150;
-                int  height = 30;
-                var  guiStyle = new GUIStyle(guiSkin.label);
+                int xPos = GUIConfig.ORIGINAL_WIDTH - 150;
+                int yPos = 70;
+                int width = 150;
+                int height = 30;
+                var guiStyle = new GUIStyle(guiSkin.label);
                 guiStyle.fontSize = 12;
-                int  count = stateMachine.context.currentRound;
-                String  roundId = stateMachine.context.history.getLastEvent().getState().getId();
+                int count = stateMachine.context.currentRound;
+                String roundId = stateMachine.context.history.getLastEvent().getState().getId();
                 GUI.Label(new Rect(xPos, yPos, width, height), "Round " + count + ": " + roundId, guiStyle);
             }
         }
@@ -716,7 +716,7 @@ namespace WarOfDice {
             }
             // Only neighbours with a different owner blink, since those are the valid attack
             // targets.
-            foreach (Area  currArea in selectedArea.getNeighbours()) {
+            foreach (Area currArea in selectedArea.getNeighbours()) {
                 if (!gameController.getGameStateTracker().sameOwner(currArea, selectedArea)) {
                     gameController.areaControllers[currArea].blink();
                 }
@@ -727,8 +727,8 @@ namespace WarOfDice {
             if (selectedArea == null) {
                 return;
             }
-            HashSet<Area>  connectedAreas = gameController.getGameStateTracker().getConnectedAreas(selectedArea);
-            foreach (Area  area in connectedAreas) {
+            HashSet<Area> connectedAreas = gameController.getGameStateTracker().getConnectedAreas(selectedArea);
+            foreach (Area area in connectedAreas) {
                 // Only connected areas that still have room left are shown as redeploy targets.
                 if (gameController.getGameStateTracker().getAreaPopulation(area) < area.capacity) {
                     gameController.areaControllers[area].blink();
@@ -737,7 +737,7 @@ namespace WarOfDice {
         }
 
         void cancelAllTargetIndicators () {
-            foreach (AreaController  areaController in gameController.areaControllers.Values) {
+            foreach (AreaController areaController in gameController.areaControllers.Values) {
                 areaController.updateColor();
             }
         }
@@ -748,17 +748,17 @@ namespace WarOfDice {
         /// the game speed control instead.
         /// </summary>
         public void drawEndTurnButton () {
-            var  btnStyle = new GUIStyle(guiSkin.button);
+            var btnStyle = new GUIStyle(guiSkin.button);
             btnStyle.fontSize = 30;
             btnStyle.alignment = TextAnchor.MiddleCenter;
             if (stateMachine.context.isWaitingForHumanDecision() && stateMachine.context.subMachinePool.Count == 0) {
                 if (TutorialController.IS_TUTORIAL && !TutorialController.SHOW_END_TURN_BTN) {
                     return;
                 }
-                int  buttonWidth = 180;
-                int  buttonHeight = 70;
-                int  xPos = GUIConfig.ORIGINAL_WIDTH - buttonWidth - 10;
-                int  yPos = GUIConfig.ORIGINAL_HEIGHT - buttonHeight - 10;
+                int buttonWidth = 180;
+                int buttonHeight = 70;
+                int xPos = GUIConfig.ORIGINAL_WIDTH - buttonWidth - 10;
+                int yPos = GUIConfig.ORIGINAL_HEIGHT - buttonHeight - 10;
                 if (GUI.Button(new Rect(xPos, yPos, buttonWidth, buttonHeight), "End Turn", btnStyle)) {
                     deselectLastSelectedArea(false);
                     stateMachine.context.humanStatus = StateContext.HumanStatus.NoAction;
@@ -766,20 +766,20 @@ namespace WarOfDice {
                 }
             }
             else if (!stateMachine.context.currentPlayer.isHuman && !TutorialController.IS_TUTORIAL) {
-                int  buttonWidth = 280;
-                int  buttonHeight = 100;
-                int  xPos = GUIConfig.ORIGINAL_WIDTH - buttonWidth - 10;
-                int  yPos = GUIConfig.ORIGINAL_HEIGHT - buttonHeight - 10;
+                int buttonWidth = 280;
+                int buttonHeight = 100;
+                int xPos = GUIConfig.ORIGINAL_WIDTH - buttonWidth - 10;
+                int yPos = GUIConfig.ORIGINAL_HEIGHT - buttonHeight - 10;
                 GUILayout.BeginArea(new Rect(xPos, yPos, buttonWidth, buttonHeight));
                 GUILayout.BeginVertical();
-                GUIStyle  speedLabelStyle = new GUIStyle(guiSkin.label);
+                GUIStyle speedLabelStyle = new GUIStyle(guiSkin.label);
                 speedLabelStyle.alignment = TextAnchor.MiddleLeft;
                 speedLabelStyle.fontSize = 25;
                 GUILayout.Label("Game Speed: " + GameConfig.getGameSpeed(), speedLabelStyle);
-                string  btnStr = string.Empty;
+                string btnStr = string.Empty;
                 // Normal and Fast offer "Speed Up" and Faster offers "Slow Down". Each press moves
                 // to the next speed option.
-                if (GameSpeed.Normal.Equals(GameConfig.getGameSpeed()) || GameSpeed.Fast.Equals(GameConfig.getGameSpeed()))                                                                             {
+                if (GameSpeed.Normal.Equals(GameConfig.getGameSpeed()) || GameSpeed.Fast.Equals(GameConfig.getGameSpeed())) {
                     btnStr = "Speed Up";
                 }
                 else if (GameSpeed.Faster.Equals(GameConfig.getGameSpeed())) {
@@ -797,11 +797,11 @@ namespace WarOfDice {
         }
 
         void drawMenuButton () {
-            int  buttonWidth = 120;
-            int  buttonHeight = 70;
-            int  xPos = GUIConfig.ORIGINAL_WIDTH - buttonWidth - 10;
-            int  yPos = 10;
-            var  btnStyle = new GUIStyle(guiSkin.button);
+            int buttonWidth = 120;
+            int buttonHeight = 70;
+            int xPos = GUIConfig.ORIGINAL_WIDTH - buttonWidth - 10;
+            int yPos = 10;
+            var btnStyle = new GUIStyle(guiSkin.button);
             btnStyle.fontSize = 30;
             btnStyle.alignment = TextAnchor.MiddleCenter;
             // The selection is cleared before the menu opens so no highlight is left behind under
@@ -824,26 +824,26 @@ namespace WarOfDice {
         /// achievementUpdated. The shown award is recalculated each pass.
         /// </summary>
         void drawGameFinishedUI () {
-            int  width = 450;
-            int  height = 250;
-            int  xPos = (GUIConfig.ORIGINAL_WIDTH - width) / 2;
-            int  yPos = (GUIConfig.ORIGINAL_HEIGHT - height) / 2;
+            int width = 450;
+            int height = 250;
+            int xPos = (GUIConfig.ORIGINAL_WIDTH - width) / 2;
+            int yPos = (GUIConfig.ORIGINAL_HEIGHT - height) / 2;
             GUILayout.BeginArea(new Rect(xPos, yPos, width, height), guiSkin.box);
             GUILayout.BeginVertical();
-            GUIStyle  labelStyle = new GUIStyle(guiSkin.label);
+            GUIStyle labelStyle = new GUIStyle(guiSkin.label);
             labelStyle.alignment = TextAnchor.UpperCenter;
             labelStyle.wordWrap = true;
             labelStyle.richText = true;
             labelStyle.padding.top = 10;
             labelStyle.padding.left = 10;
             labelStyle.padding.right = 10;
-            Player  humanPlayer = stateMachine.context.getWinnerHumanPlayer();
+            Player humanPlayer = stateMachine.context.getWinnerHumanPlayer();
             if (humanPlayer != null) {
                 labelStyle.fontSize = 30;
                 GUILayout.Label("Congratulations! You've defeated all your enemies. ", labelStyle);
                 if (!TutorialController.IS_TUTORIAL) {
                     GUILayout.FlexibleSpace();
-                    GUILayout.Label("<color=#d35400>+" + Armory.getVictoryAward(Maps.getCurrentMap(), GameConfig                                                                                                    .getNumPlayers()) + " Coins</color>", labelStyle);
+                    GUILayout.Label("<color=#d35400>+" + Armory.getVictoryAward(Maps.getCurrentMap(), GameConfig.getNumPlayers()) + " Coins</color>", labelStyle);
                 }
                 createVictoryEffect();
                 GUILayout.FlexibleSpace();
@@ -858,7 +858,7 @@ namespace WarOfDice {
                     // Rewards are given only outside the tutorial and only in single-human games,
                     // as set by countAchievements.
                     if (!TutorialController.IS_TUTORIAL && countAchievements) {
-                        Achievements.updateAchievementsGameWinCount(Maps.getCurrentMap(), GameConfig.getNumPlayers                                                                                                        ());
+                        Achievements.updateAchievementsGameWinCount(Maps.getCurrentMap(), GameConfig.getNumPlayers());
                         Armory.changeBankBalance(Armory.getVictoryAward(Maps.getCurrentMap(), GameConfig.getNumPlayers()));
                     }
                     achievementUpdated = true;
@@ -885,10 +885,10 @@ namespace WarOfDice {
         void gameEndReturnToMainMenu () {
             // When the review popup is shown, the scene change waits for the popup's follow-up
             // action, and the ad is hidden so it does not cover the popup.
-            bool  shouldShowPopup = GameReview.shouldShowReviewPopup();
+            bool shouldShowPopup = GameReview.shouldShowReviewPopup();
             Debug.Log("GameReview.shouldShowReviewPopup() = " + shouldShowPopup);
             if (shouldShowPopup) {
-                var  popup = new ReviewPopup();
+                var popup = new ReviewPopup();
                 popup.show();
                 this.loadingTimeAdController.hide();
                 popup.postPopupAction = () => {
@@ -907,28 +907,28 @@ namespace WarOfDice {
         /// call adds 5, and later passes fill the rest.
         /// </summary>
         void createVictoryEffect () {
-            var  endedFireworks = new List<FireworkEffect>();
-            foreach (FireworkEffect  firework in fireworks) {
+            var endedFireworks = new List<FireworkEffect>();
+            foreach (FireworkEffect firework in fireworks) {
                 if (firework.ended) {
                     endedFireworks.Add(firework);
                 }
             }
-            foreach (FireworkEffect  firework in endedFireworks) {
+            foreach (FireworkEffect firework in endedFireworks) {
                 fireworks.Remove(firework);
             }
-            System.Random  r = new System.Random();
-            int  maxFireworkCount = 10;
+            System.Random r = new System.Random();
+            int maxFireworkCount = 10;
             if (fireworks.Count < maxFireworkCount) {
-                Color[]  colors = { Color.red, Color.green, Color.blue, Color.yellow };
+                Color[] colors = { Color.red, Color.green, Color.blue, Color.yellow };
                 for ( var j = 0; j < (maxFireworkCount - fireworks.Count); j++) {
                     // A random direction on the unit sphere is used as both the start and target
                     // position of the firework.
-                    Vector3  fireworkStartPosition = new Vector3(UnityEngine.Random.Range(-1.0f, 1.0f), UnityEngine.Random.Range(                                                                                                   -1.0f, 1.0f), UnityEngine.Random.Range(-1.0f, 1.0f));
+                    Vector3 fireworkStartPosition = new Vector3(UnityEngine.Random.Range(-1.0f, 1.0f), UnityEngine.Random.Range(-1.0f, 1.0f), UnityEngine.Random.Range(-1.0f, 1.0f));
                     fireworkStartPosition = fireworkStartPosition.normalized;
-                    int  randomIndex = r.Next(colors.Length);
+                    int randomIndex = r.Next(colors.Length);
                     // The colour is lightened by mixing it with white at a weight from 0.3 to 0.9.
-                    Color  randomColor = Color.Lerp(Color.white, colors[randomIndex], UnityEngine.Random.Range(0.3f, 0.9f                                                                                                            ));
-                    FireworkEffect  effect = new FireworkEffect(fireworkStartPosition, fireworkStartPosition, randomColor,                                                                                              UnityEngine.Random.Range(0.0f, 1.0f));
+                    Color randomColor = Color.Lerp(Color.white, colors[randomIndex], UnityEngine.Random.Range(0.3f, 0.9f));
+                    FireworkEffect effect = new FireworkEffect(fireworkStartPosition, fireworkStartPosition, randomColor, UnityEngine.Random.Range(0.0f, 1.0f));
                     effect.startMovement();
                     fireworks.Add(effect);
                 }

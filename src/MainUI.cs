@@ -8,10 +8,10 @@ namespace WarOfDice {
     public class MainUI : MonoBehaviour {
         public enum InitialUI{Main, Play};
         public static InitialUI INITIAL_UI = InitialUI.Main;
-        public GUISkin  guiSkin;
-        MainGUIStateMachine  stateMachine;
+        public GUISkin guiSkin;
+        MainGUIStateMachine stateMachine;
 
-        void  Start () {
+        void Start () {
             GUIConfig.guiSkin = guiSkin;
             stateMachine = new MainGUIStateMachine(guiSkin);
         }
@@ -20,11 +20,11 @@ namespace WarOfDice {
         /// Keeps running after Play or Tutorial, because the scene loader only loads the next
         /// scene once its slide-in has ended.
         /// </summary>
-        void  Update () {
+        void Update () {
             stateMachine.update();
         }
 
-        void  OnGUI () {
+        void OnGUI () {
             GUIConfig.onGUI();
             GUI.skin = guiSkin;
             stateMachine.onGUI();
