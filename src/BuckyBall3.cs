@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace WarOfDice
 {
-    public partial class BuckyBall3
+    public class BuckyBall3
     {
 		LoadingBar loadingBar;
 

@@ -211,7 +211,7 @@ namespace WarOfDice
             }
             searchLeafStates = newLeafStates;
             // The result is true only when this level left new states to expand.
-            return !(searchLeafStates.Count == 0);
+            return searchLeafStates.Count != 0;
         }
 
         public List<ConnectionPlan> getPlans() {

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace WarOfDice{
 	/// <summary>
 	/// One dice fight on a copied context: roll, show the numbers, resolve, let the dice settle,
-	/// unlock. Building it has no side effects (StateMachine.update builds sub-machines twice).
+	/// unlock. Building it has no side effects.
 	/// </summary>
 	public class DiceFightStateMachine : StateMachine{
 		

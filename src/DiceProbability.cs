@@ -144,9 +144,7 @@ namespace WarOfDice
             winningProbability[9][11] = 0.172176f;
             winningProbability[9][12] = 0.087241f;
 
-            // The doubled semicolon here and on row eleven is an empty statement and has no effect
-            // on the stored value.
-            winningProbability[10][1] = 1.000000f; ;
+            winningProbability[10][1] = 1.000000f;
             winningProbability[10][2] = 0.999999f;
             winningProbability[10][3] = 0.999970f;
             winningProbability[10][4] = 0.999349f;
@@ -159,7 +157,7 @@ namespace WarOfDice
             winningProbability[10][11] = 0.312833f;
             winningProbability[10][12] = 0.183673f;
 
-            winningProbability[11][1] = 1.000000f; ;
+            winningProbability[11][1] = 1.000000f;
             winningProbability[11][2] = 1.000000f;
             winningProbability[11][3] = 0.999997f;
             winningProbability[11][4] = 0.999868f;

@@ -33,7 +33,7 @@ namespace WarOfDice
             position = new Rect(position);
             position.x = position.x - 1;
             GUI.Label(position, text, textStyle);
-            position.x = position.x + 1 * 2;
+            position.x = position.x + 2;
             GUI.Label(position, text, textStyle);
             // x is back at its original value here, and y is put back after the y offsets below,
             // so the final label is drawn at the original position.
@@ -42,7 +42,7 @@ namespace WarOfDice
 
             position.y = position.y - 1;
             GUI.Label(position, text, textStyle);
-            position.y = position.y + 1 * 2;
+            position.y = position.y + 2;
             GUI.Label(position, text, textStyle);
             position.y = position.y - 1;
 

@@ -128,7 +128,7 @@ public class GameConfig{
 	
 	private static bool getBoolean(string key, bool defaultValue){
 		if (PlayerPrefs.HasKey(key)){
-			return PlayerPrefs.GetInt(key) == 1 ? true : false;
+			return PlayerPrefs.GetInt(key) == 1;
 		}
 		return defaultValue;
 	}

@@ -39,7 +39,7 @@ namespace WarOfDice{
 				// Only Area objects are recoloured; a Dice movement computes the colour but
 				// changes nothing on screen.
 				if(objectType == ObjectType.Area){
-					MeshRenderer meshRenderer = (MeshRenderer) gameObject.GetComponent<MeshRenderer>();
+					MeshRenderer meshRenderer = gameObject.GetComponent<MeshRenderer>();
 					meshRenderer.material.color = color;
 				}
 			}

@@ -49,7 +49,7 @@ namespace WarOfDice{
 			gameObject.transform.position = Vector3.Lerp(
 						start,
 						end,
-						(float) fractionOfJourney);
+						fractionOfJourney);
 		}
 	}
 }

@@ -74,7 +74,6 @@ namespace WarOfDice{
 				// under an index that only increases.
 				if (currentState.isNewState() && currentState is SubMachineState){
 					SubMachineState subMachineState = (SubMachineState)currentState;
-					StateMachine subMachine = subMachineState.createSubMachine();
 					context.subMachinePool[subMachineIdx] = subMachineState.createSubMachine();
 					subMachineState.subMachineIdx = subMachineIdx;
 					++subMachineIdx;

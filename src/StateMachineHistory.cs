@@ -25,8 +25,7 @@ namespace WarOfDice{
 			if (lastEvent != null && lastEvent.getState().Equals(state) && lastEvent.getResult().Equals(result)){
 				lastEvent.updateEndTime(Time.time);
 			}else{
-				var e = new StateMachineEvent(state, result);
-				history.Add(e);
+				history.Add(new StateMachineEvent(state, result));
 			}
 		}
 

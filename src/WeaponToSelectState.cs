@@ -98,8 +98,6 @@ namespace WarOfDice
 		
 		public override string drawGUI ()
 		{
-			string clicked = null;
-			
 			GUILayout.BeginVertical(guiSkin.box);
 			
 			GUILayout.BeginHorizontal();
@@ -155,7 +153,7 @@ namespace WarOfDice
 				}
 			}
 			
-			return clicked;
+			return null;
 		}
 
 		/// <summary>
