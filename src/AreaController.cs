@@ -281,8 +281,7 @@ namespace WarOfDice
 					//new pillar situation
 					pillars++;
 				}
-				Vector3 directionForRoundsMod4;
-				directionForRoundsMod4 = fourDirections [rounds % 4];
+				Vector3 directionForRoundsMod4 = fourDirections [rounds % 4];
 				for (int pillarIndex = 0; pillarIndex < pillars; pillarIndex++) {
 					outerCenterTile += directionForRoundsMod4; //determine next pillar center
 					// Normalising after each step keeps the pillar base on the unit sphere, so the
@@ -335,11 +334,7 @@ namespace WarOfDice
 			} else {
 				// Under fog of war, dice show only if a human owns this area or one next to it;
 				// the tutorial always shows them.
-				if (gameStateTracker.isAreaOrNeighbourOwnedByHumanPlayer (area)) {
-					visible = true;
-				} else {
-					visible = false;
-				}
+				visible = gameStateTracker.isAreaOrNeighbourOwnedByHumanPlayer (area);
 			}
 			if (TutorialController.IS_TUTORIAL) {
 				visible = true;
@@ -394,7 +389,7 @@ namespace WarOfDice
 			movementCollection.stopMovement ("color");
 			Color newColor = gameStateTracker.getAreaOwner (area).getAreaColorSelected ();
 			MeshRenderer mr = areaObject.GetComponent<MeshRenderer> ();
-			float speed = 2;
+			float speed = SELECTION_BLINK_SPEED;
 			GameObjectColorMovement colorMove = new GameObjectColorMovement (
 				areaObject, GameObjectColorMovement.ObjectType.Area, mr.material.color, newColor, speed);
 			colorMove.colorChangePattern = GameObjectColorMovement.ColorChangePattern.PingPong;
@@ -497,8 +492,7 @@ namespace WarOfDice
 		{
 			int totalNumber = 0;
 			foreach (var dicePair in diceNumbers) {
-				int s = dicePair.Value;
-				totalNumber += s;
+				totalNumber += dicePair.Value;
 			}
 			return totalNumber;
 		}
@@ -508,13 +502,11 @@ namespace WarOfDice
 			if (diceNumbers.Count == 0) {
 				throw new Exception ("diceNumbers.Count is 0!");
 			}
-			int i = 0;
 			foreach (var dicePair in diceNumbers) {
-				int s = dicePair.Value;
+				int number = dicePair.Value;
 				Dice dice = dicePair.Key;
-				DiceNumberEffect au = DiceNumberEffect.createSingleDiceNumberEffect (s.ToString (), dice.getGameObject ().transform.position, gameStateTracker.getAreaOwner (area));
-				guiMovementCollection.addMovement (au);
-				i++;
+				DiceNumberEffect numberEffect = DiceNumberEffect.createSingleDiceNumberEffect (number.ToString (), dice.getGameObject ().transform.position, gameStateTracker.getAreaOwner (area));
+				guiMovementCollection.addMovement (numberEffect);
 			}
 			int totalNumber = getTotalNumber (diceNumbers);
 			DiceNumberEffect totalEffect = DiceNumberEffect.createTotalDiceNumberEffect (totalNumber.ToString (), area.geoOrderedTiles [0].getCenter (), gameStateTracker.getAreaOwner (area));
@@ -837,7 +829,7 @@ namespace WarOfDice
 			Vector3 toNextLocation = diceStackLocations [dieCount];
 			// The die starts one die width below its slot, toward the planet's centre, and rises
 			// into place when animated.
-			Vector3 fakeInitLocation = toNextLocation - toNextLocation.normalized * Dice.DICE_SIZE.x * 1;
+			Vector3 fakeInitLocation = toNextLocation - toNextLocation.normalized * Dice.DICE_SIZE.x;
 			
 			Dice newDice = createNewDice (dieCount, fakeInitLocation);
 			if (showAnimation) {
@@ -880,8 +872,7 @@ namespace WarOfDice
 			GameObject obj = GameObject.CreatePrimitive (PrimitiveType.Cylinder);
 			obj.transform.localScale = new Vector3 (0.002f, 0.05f, 0.002f);
 			obj.transform.position = location;
-			Quaternion quaternion;
-			quaternion = new Quaternion ();
+			Quaternion quaternion = new Quaternion ();
 			quaternion.SetFromToRotation (Vector3.up, direction);
 			obj.transform.rotation = quaternion;
 			obj.renderer.material.color = color;

@@ -46,7 +46,7 @@ namespace WarOfDice
 			}
 			Player owner = gameStateTracker.getAreaOwner(area);
 			
-			Vector2 statuLabelPos = getLabelPos(barPosIdx);
+			Vector2 statusLabelPos = getLabelPos(barPosIdx);
 			// The dice count is hidden on fog-of-war maps unless a human player owns the area or
 			// one of its neighbours.
 			bool hasFogOfWar = Maps.getCurrentMapConfig().getHasFogOfWar() && !gameStateTracker.isAreaOrNeighbourOwnedByHumanPlayer(area);
@@ -58,8 +58,8 @@ namespace WarOfDice
 			int statusBarWidth = Mathf.RoundToInt(labelStyle.CalcSize(new GUIContent(statusLabelText)).x) + 10;
 			int statusBarHeight = 25;
 			
-			int statusBarLeftUpX = (int)statuLabelPos.x - statusBarWidth/2;
-			int statusBarLeftUpY = (int)statuLabelPos.y - statusBarHeight/2 ;
+			int statusBarLeftUpX = (int)statusLabelPos.x - statusBarWidth/2;
+			int statusBarLeftUpY = (int)statusLabelPos.y - statusBarHeight/2 ;
 			
 			Rect statusBarRect = new Rect(statusBarLeftUpX, statusBarLeftUpY, statusBarWidth, statusBarHeight);
 			if(hasFogOfWar){
@@ -76,27 +76,26 @@ namespace WarOfDice
 			// The anchor is pushed 2% out from the globe's centre so the label sits above the
 			// surface.
 			Vector3 diceLabel3d = (positions[posIdx] * 1.02f);
-			Vector3 camPos3d = Camera.main.WorldToViewportPoint(diceLabel3d); // z is the depth
+			Vector3 viewportPos = Camera.main.WorldToViewportPoint(diceLabel3d); // z is the depth
 			
-			float z = camPos3d.z;
+			float z = viewportPos.z;
 			
 			//get position of viewport relative to center of screen
-			Vector3 pointToCenter = new Vector3(camPos3d.x, camPos3d.y, 0f);
+			Vector3 pointToCenter = new Vector3(viewportPos.x, viewportPos.y, 0f);
 			Vector3 camDir = (pointToCenter - new Vector3(0.5f, 0.5f, 0f)).normalized;
 			
 			//prevent icon appearing in the center of the screen
 			float alpha = Vector3.Dot(diceLabel3d.normalized, Camera.main.transform.position.normalized);//dot product of two unit vectors = cos of angle between
-			camPos3d += (camDir * alpha * 0.04f);
+			viewportPos += (camDir * alpha * 0.04f);
 			
 			// The depth is negated before ViewportToWorldPoint. GUIConfig.worldToScreen works on
 			// the result.
-			camPos3d.z = -z;
+			viewportPos.z = -z;
 			
 			
 			
-			Vector3 camPos = Camera.main.ViewportToWorldPoint(camPos3d);
-			Vector2 newViewPortPoint = GUIConfig.worldToScreen(camPos);
-			return newViewPortPoint;
+			Vector3 worldPos = Camera.main.ViewportToWorldPoint(viewportPos);
+			return GUIConfig.worldToScreen(worldPos);
 		}
 		
 		// each postion can map to an areaStatusBar

@@ -38,7 +38,7 @@ namespace WarOfDice
 		/// </summary>
 		private Vector3 clampCameraPosition(Vector3 pos){
 			// prevent from touching the poles
-			SphericalCoordinate posSphe = SphericalCoordinate.fromVector3(new Vector3(pos.x, pos.y, pos.z));
+			SphericalCoordinate posSphe = SphericalCoordinate.fromVector3(pos);
 			double northThreshold = 15*Math.PI/180;
 			double southThreshold = Math.PI - northThreshold;
 			if(posSphe.getTheta() < northThreshold){
@@ -48,8 +48,7 @@ namespace WarOfDice
 			}else{
 				return pos;
 			}
-			Vector3 posVec = posSphe.toVector3();
-			return new Vector3(posVec.x, posVec.y, posVec.z);
+			return posSphe.toVector3();
 		}
 
 		private void manualCameraControlUpdate(){
@@ -77,8 +76,7 @@ namespace WarOfDice
 
 			// handles scrolling and pinch
 			if(Input.GetAxis("Mouse ScrollWheel") != 0f || Input.touchCount >= 2){
-				float pinchSpeed = 0;
-				pinchSpeed = getPinchSpeed();
+				float pinchSpeed = getPinchSpeed();
 				// The step scales with the current distance, so zooming feels the same at any
 				// range. It is clamped to the range from 2 to 3.
 				if(pinchSpeed != 0){
@@ -192,10 +190,10 @@ namespace WarOfDice
 		// calculating height of the camera view at the given depth
 		public float getViewHeight(float depth)
 		{
-			float height = camera.fieldOfView;
+			float fieldOfView = camera.fieldOfView;
 			// The vertical field of view is in degrees. The height is 2·tan(fov/2)·depth, so a fov
 			// of 60 at depth 2 gives about 2.31.
-			return Mathf.Tan(height / 2 / 180 * Mathf.PI) * depth * 2;
+			return Mathf.Tan(fieldOfView / 2 / 180 * Mathf.PI) * depth * 2;
 		}
 		
 	}

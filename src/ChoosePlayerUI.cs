@@ -168,20 +168,20 @@ namespace WarOfDice
 
             // The toggle returns the new state; it is compared with the old one before being
             // stored so the switch can be detected.
-            bool multiplayerMode2 = GUILayout.Toggle(multiplayerMode, string.Empty, toggleStyle, GUILayout.Height(buttonHeight), GUILayout.Width(buttonHeight));
+            bool newMultiplayerMode = GUILayout.Toggle(multiplayerMode, string.Empty, toggleStyle, GUILayout.Height(buttonHeight), GUILayout.Width(buttonHeight));
 
-            GUIStyle allowMultiHumanPlayer = new GUIStyle(guiSkin.label);
-            allowMultiHumanPlayer.fontSize = 25;
-            allowMultiHumanPlayer.alignment = TextAnchor.MiddleLeft;
-            allowMultiHumanPlayer.richText = true;
-            if (GUILayout.Button("Allow multiple human players", allowMultiHumanPlayer, GUILayout.Height(buttonHeight)))
+            GUIStyle multiplayerLabelStyle = new GUIStyle(guiSkin.label);
+            multiplayerLabelStyle.fontSize = 25;
+            multiplayerLabelStyle.alignment = TextAnchor.MiddleLeft;
+            multiplayerLabelStyle.richText = true;
+            if (GUILayout.Button("Allow multiple human players", multiplayerLabelStyle, GUILayout.Height(buttonHeight)))
             {
                 // The text next to the toggle also flips the mode.
-                multiplayerMode2 = !multiplayerMode;
+                newMultiplayerMode = !multiplayerMode;
             }
             // Leaving multiplayer mode clears every human flag so that at most one human can
             // remain in single-player mode.
-            if (multiplayerMode && !multiplayerMode2)
+            if (multiplayerMode && !newMultiplayerMode)
             {
                 Debug.Log("switch from multiplayer mode to single player mode, clean the isHuman flag");
                 foreach (var player in players)
@@ -189,7 +189,7 @@ namespace WarOfDice
                     player.isHuman = false;
                 }
             }
-            multiplayerMode = multiplayerMode2;
+            multiplayerMode = newMultiplayerMode;
             GUILayout.FlexibleSpace();
             GUILayout.EndHorizontal();
 
@@ -197,8 +197,8 @@ namespace WarOfDice
             {
                 GUILayout.BeginHorizontal();
                 GUILayout.FlexibleSpace();
-                allowMultiHumanPlayer.fontSize = 18;
-                GUILayout.Label("<color=#d35400>1. Cannot use advanced weapons in multiplayer mode</color>\n<color=#d35400>2. Victories in multiplayer mode are not recorded</color>", allowMultiHumanPlayer);
+                multiplayerLabelStyle.fontSize = 18;
+                GUILayout.Label("<color=#d35400>1. Cannot use advanced weapons in multiplayer mode</color>\n<color=#d35400>2. Victories in multiplayer mode are not recorded</color>", multiplayerLabelStyle);
                 GUILayout.FlexibleSpace();
                 GUILayout.EndHorizontal();
             }
@@ -252,12 +252,11 @@ namespace WarOfDice
 
         public void onGui()
         {
-            // Despite the names, top is the horizontal offset and left the vertical one; together
-            // they centre the panel on the reference screen size.
-            int top = (GUIConfig.ORIGINAL_WIDTH - this.width) / 2;
-            int left = (GUIConfig.ORIGINAL_HEIGHT - this.height) / 2;
+            // Centres the panel on the reference screen size.
+            int left = (GUIConfig.ORIGINAL_WIDTH - this.width) / 2;
+            int top = (GUIConfig.ORIGINAL_HEIGHT - this.height) / 2;
 
-            GUILayout.BeginArea(new Rect(top, left, width, height), string.Empty, guiSkin.box);
+            GUILayout.BeginArea(new Rect(left, top, width, height), string.Empty, guiSkin.box);
 
             GUILayout.BeginVertical();
             drawTitle();

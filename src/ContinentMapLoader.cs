@@ -30,10 +30,10 @@ namespace WarOfDice{
 		}
 
 		/// <summary>
-		/// numIsolatedAreas is the number of continents: connected groups of whole areas of about
+		/// numContinents is the number of continents: connected groups of whole areas of about
 		/// equal area count. On Concentrated maps each player starts on a continent of its own.
 		/// </summary>
-		public IMap randomMap(int numIsolatedAreas, LoadingBar loadingBar){
+		public IMap randomMap(int numContinents, LoadingBar loadingBar){
 			Dictionary<int, Polygon> tiles = new BuckyBall3(loadingBar).getTiles();
 			int[] sizes;
 			if(!areaSizes.TryGetValue(Maps.getCurrentMap(), out sizes)){
@@ -55,7 +55,7 @@ namespace WarOfDice{
 				area.calculateBorderLoop();
 				area.orderTilesByLocations();
 			}
-			List<List<Area>> continents = createContinents(areas, numIsolatedAreas);
+			List<List<Area>> continents = createContinents(areas, numContinents);
 			loadingBar.finishTask("generateMap");
 			return new ContinentMap(areas, continents, random);
 		}

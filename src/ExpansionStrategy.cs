@@ -27,7 +27,7 @@ namespace WarOfDice
 					area2.geoOrderedTiles[0].getVertices()[0].getCoordinate().getPhi());
 			});
 			foreach(Area area in areas){
-				List<AttackAction> plan = getExpendPlanFromArea(initialState, area);
+				List<AttackAction> plan = getExpansionPlanFromArea(initialState, area);
 				if(plan != null && plan.Count > 0){
 					return plan;
 				}
@@ -40,7 +40,7 @@ namespace WarOfDice
 		/// becomes a result when it cannot go further: no more targets, a low win chance, or a
 		/// conquest that would not hold.
 		/// </summary>
-		private List<AttackAction> getExpendPlanFromArea(SearchAIState initialState, Area area){
+		private List<AttackAction> getExpansionPlanFromArea(SearchAIState initialState, Area area){
 			List<SearchAIState> resultStates = new List<SearchAIState>();
 			List<SearchAIState> statesToExplore = new List<SearchAIState>();
 			statesToExplore.Add(initialState);
@@ -127,8 +127,8 @@ namespace WarOfDice
 			float maxNumConn = state.getMaxNumConnectedAreas(player);
 			// If the player owns no areas this is a zero divisor and the float result is not
 			// finite.
-			float numPlayers = state.getPlayerAreas(player).Count;
-			int reinforceRate = Mathf.RoundToInt(maxNumConn/numPlayers);
+			float numPlayerAreas = state.getPlayerAreas(player).Count;
+			int reinforceRate = Mathf.RoundToInt(maxNumConn/numPlayerAreas);
 
 			int areaPop = state.getAreaPopulation(area);
 			// check neighours' pop

@@ -44,12 +44,12 @@ namespace WarOfDice
 		{
 			Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
 			
-			float gx = (float)ORIGINAL_WIDTH / (float)Screen.width;
-			float gy = (float)ORIGINAL_HEIGHT / (float)Screen.height;
+			float scaleX = (float)ORIGINAL_WIDTH / (float)Screen.width;
+			float scaleY = (float)ORIGINAL_HEIGHT / (float)Screen.height;
 			
 			// Converts screen pixels, which have y pointing up, into reference GUI units with y
 			// pointing down.
-			return new Vector2(screenPos.x  * gx, ORIGINAL_HEIGHT - screenPos.y * gy);
+			return new Vector2(screenPos.x  * scaleX, ORIGINAL_HEIGHT - screenPos.y * scaleY);
 					
 		}
 	}

@@ -30,11 +30,9 @@ namespace WarOfDice
 
 			GUIState confirmRestartState = new GUIConfirmRestartState(guiSkin);
 			addTransition (guiMenuState, GUIMenuState.RESTART, confirmRestartState);
-			// GUIConfirmExitState's BACK and LOAD are used here. They have the same string values
-			// as GUIConfirmRestartState's own constants.
-			addTransition (confirmRestartState, GUIConfirmExitState.BACK, guiMenuState);
-			GUIState guiGameState = new GUISceneLoader (guiSkin, "world");
-			addTransition (confirmRestartState, GUIConfirmExitState.LOAD, guiGameState);
+			addTransition (confirmRestartState, GUIConfirmRestartState.BACK, guiMenuState);
+			GUIState restartSceneLoader = new GUISceneLoader (guiSkin, "world");
+			addTransition (confirmRestartState, GUIConfirmRestartState.LOAD, restartSceneLoader);
 
 			// Starts in the resume state, so the pause menu is hidden until something moves it to
 			// the menu state.

@@ -43,9 +43,9 @@ namespace WarOfDice
                 }
             }
 
-            foreach (var re in removeList)
+            foreach (var endedMovement in removeList)
             {
-                movements.Remove(re);
+                movements.Remove(endedMovement);
             }
 
         }

@@ -59,18 +59,18 @@ namespace WarOfDice
 		public void update()
 		{
 			float movementDelta = getMovementDelta();
-			bool oldStatStatus;
+			bool oldStateStatus;
 			if (oldStateMoveDirection == GUIMoveDirection.Left)
 			{
-				oldStatStatus = moveOldStateLeft(movementDelta);
+				oldStateStatus = moveOldStateLeft(movementDelta);
 			}
 			else if (oldStateMoveDirection == GUIMoveDirection.Right)
 			{
-				oldStatStatus = moveOldStateRight(movementDelta);
+				oldStateStatus = moveOldStateRight(movementDelta);
 			}
 			else if (oldStateMoveDirection == GUIMoveDirection.Up)
 			{
-				oldStatStatus = moveOldStateUp(movementDelta);
+				oldStateStatus = moveOldStateUp(movementDelta);
 			}
 			else
 			{
@@ -96,7 +96,7 @@ namespace WarOfDice
 			}
 			
 			// Ends only once both screens have reached their end positions.
-			ended = !oldStatStatus && !newStateStatus;
+			ended = !oldStateStatus && !newStateStatus;
 			
 			this.oldState.setAnimationFinished(this.ended);
 			this.newState.setAnimationFinished(this.ended);

@@ -40,10 +40,10 @@ namespace WarOfDice {
             mapLoader = new ContinentMapLoader (mapsText);
             initColor ();
 
-            // Two more isolated areas than players are asked of the map loader, e.g. 4 players
+            // Two more continents than players are asked of the map loader, e.g. 4 players
             // give 6.
-            int numIsolatedAreas = numPlayers+2;
-            map = mapLoader.randomMap (numIsolatedAreas, loadingBar);
+            int numContinents = numPlayers+2;
+            map = mapLoader.randomMap (numContinents, loadingBar);
 
             playerOrder = new List<Player> ();
             players = new Dictionary<int, Player> ();
@@ -78,8 +78,7 @@ namespace WarOfDice {
 			// Every player, human or not, gets all three AIs; isHuman is set later by
 			// setHumanPlayers.
 			foreach (Player player in this.players.Values) {
-				AI ai = new StrategyAI (gameStateTracker, player);
-				player.advancedAI = ai;
+				player.advancedAI = new StrategyAI (gameStateTracker, player);
 
 				player.greedyAI = new GreedyAI(gameStateTracker, player, Maps.getCurrentMapConfig().getGreedyAIDifficulty());
                 player.reinforcementAI = new ReinforcementAI(player, this);
@@ -116,8 +115,8 @@ namespace WarOfDice {
                     throw new Exception (player + " is not adding dice to his own area " + area);
                 }
 
-                int num = gameStateTracker.getAreaPopulation(area);
-                areaControllers[area].addDiceToArea (false, num, false, true);
+                int population = gameStateTracker.getAreaPopulation(area);
+                areaControllers[area].addDiceToArea (false, population, false, true);
             }
         }
 

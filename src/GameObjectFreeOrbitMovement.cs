@@ -57,8 +57,8 @@ namespace WarOfDice{
 			}
 
 			float timeElapsed = Time.time - startTime;
-			float timeStepR = speed * timeElapsed;
-			float percentComplete  = timeStepR / centralAngle;
+			float angleCovered = speed * timeElapsed;
+			float percentComplete  = angleCovered / centralAngle;
 			
 			if(percentComplete >= journeyCompleteThreshold){
 				this.gameObject.transform.position = end;

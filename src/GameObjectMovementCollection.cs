@@ -43,11 +43,11 @@ namespace WarOfDice{
 					toRemove.Add(kv.Key);
 
 				}else{
-					GameObjectMovement cm = queue.getCurrentMovement();
+					GameObjectMovement currentMovement = queue.getCurrentMovement();
 					// The movement is moved to the parallel list and the queue goes on at once,
 					// without waiting for it.
-					if(cm != null && cm.isIndependent){
-						independentMovements.Add(cm);
+					if(currentMovement != null && currentMovement.isIndependent){
+						independentMovements.Add(currentMovement);
 						queue.nextMovement();
 					}
 

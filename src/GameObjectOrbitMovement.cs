@@ -63,14 +63,14 @@ namespace WarOfDice{
 			
 			// A straight chord that is then pushed out to a radius blended from start radius to
 			// end radius.
-			Vector3 raycast = Vector3.Lerp(start,
+			Vector3 chordPoint = Vector3.Lerp(start,
 				   end,
 				   fractionOfJourney);
 			
 			float radius = (1 - fractionOfJourney) * startRadius +
 				fractionOfJourney * endRadius;
 			
-			gameObject.transform.position = raycast.normalized * radius;
+			gameObject.transform.position = chordPoint.normalized * radius;
 		}
 	}
 }

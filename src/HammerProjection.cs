@@ -95,14 +95,14 @@ namespace WarOfDice
         /// </summary>
         public static List<Vector2> getBoundary()
         {
-            List<Vector2> list = new List<Vector2>();
-            list.AddRange(getBoundary(-180));
-            List<Vector2> list2 = getBoundary(180);
-            for (int i = (list2.Count -1); i >= 0; i--)
+            List<Vector2> outline = new List<Vector2>();
+            outline.AddRange(getBoundary(-180));
+            List<Vector2> rightEdge = getBoundary(180);
+            for (int i = (rightEdge.Count -1); i >= 0; i--)
             {
-                list.Add(list2[i]);
+                outline.Add(rightEdge[i]);
             }
-            return list;
+            return outline;
         }
 
         public static List<Vector2> getBoundary(int longitudeDegree)

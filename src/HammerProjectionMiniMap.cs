@@ -152,9 +152,8 @@ namespace WarOfDice {
                 foreach (Pixel p in entry.Value) {
                     Color color = gameStateTracker.getAreaOwner(area).getColor();
                     if (area.isLocked || area.isSelected) {
-                        // Locked and selected areas are darkened by the same amount: 75% of the
-                        // way to black.
-                        color = Color.Lerp(color, Color.black, area.isSelected ? 0.75f : 0.75f);
+                        // Locked and selected areas are darkened 75% of the way to black.
+                        color = Color.Lerp(color, Color.black, 0.75f);
                     }
                     // Every area texel gets alpha 0.7, so whatever lies behind the minimap shows
                     // through.
@@ -309,9 +308,7 @@ namespace WarOfDice {
             }
             foreach (Pixel p in cursor.pixels) {
                 // Cursor texels beyond the layer are left untouched.
-                if ((p.x > hammerProjectionLayer.Length - 1) || (p.y > hammerProjectionLayer[p.x].Length - 1)) {
-                }
-                else if (p.x >= 0 && p.x < hammerProjectionLayer.Length && p.y >= 0 && p.y < hammerProjectionLayer[p.x].Length) {
+                if (p.x >= 0 && p.x < hammerProjectionLayer.Length && p.y >= 0 && p.y < hammerProjectionLayer[p.x].Length) {
                     texture2d.SetPixel(p.x, p.y, hammerProjectionLayer[p.x][p.y]);
                 }
             }
@@ -420,18 +417,18 @@ namespace WarOfDice {
             }
 
             //Boundary pixel y 
-            int[] rightSide = new int[width];
-            for (int i = 0; i<rightSide.Length; i++) {
-                rightSide[i] = interpolate(boundaryPoints, i);
+            int[] boundary = new int[width];
+            for (int i = 0; i<boundary.Length; i++) {
+                boundary[i] = interpolate(boundaryPoints, i);
             }
 
-            for (int i = 0; i < rightSide.Length; i++) {
-                if (rightSide[i] < 0) {
-                    throw new Exception("Invalid boundary[" + i + "] " + rightSide[i]);
+            for (int i = 0; i < boundary.Length; i++) {
+                if (boundary[i] < 0) {
+                    throw new Exception("Invalid boundary[" + i + "] " + boundary[i]);
                 }
             }
 
-            return rightSide;
+            return boundary;
         }
     }
 }

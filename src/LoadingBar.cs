@@ -39,7 +39,7 @@ namespace WarOfDice
         private Dictionary<String, int> taskDrillDown;
         private List<String> subTasks;
         private bool needToUpdateTexture = true;
-        private Stopwatch st = new Stopwatch();
+        private Stopwatch stopwatch = new Stopwatch();
         private String loadingTimeTip = LOADING_TIME_TIPS[Random.Range(0, LOADING_TIME_TIPS.Length)];
         public LoadingBar(string loadingText, int width, int height, int yPos, Color barColor, Color backgroundColor) {
             this.loadingText = loadingText;
@@ -88,18 +88,18 @@ namespace WarOfDice
                     throw new Exception(subtaskName + " is not the first substask");
                 }
                 currentTaskIndex = 0;
-                st.Start();
+                stopwatch.Start();
             } else {
                 int taskIndex = subTasks.IndexOf(subtaskName);
                 if (taskIndex < 0) {
                     throw new Exception(subtaskName + " is not registered");
                 }
                 if (taskIndex - currentTaskIndex == 1) {
-                    st.Stop();
+                    stopwatch.Stop();
                     UnityEngine.Debug.Log(subTasks[currentTaskIndex] + " -> " + subTasks[taskIndex] + 
-                        " took " + st.ElapsedMilliseconds + " milliseconds");
-                    st.Reset();
-                    st.Start();
+                        " took " + stopwatch.ElapsedMilliseconds + " milliseconds");
+                    stopwatch.Reset();
+                    stopwatch.Start();
                     finishedSubTasksAmount += taskDrillDown[subTasks[currentTaskIndex]];
                     currentTaskIndex = taskIndex;
                     currentSubTaskAmount = 0;
@@ -112,13 +112,13 @@ namespace WarOfDice
             }
             // For example, progress 0.5 on a subtask of weight 40 gives 20 units. The texture is
             // only marked dirty when this count changes.
-            int newSubtaskTaskAmount = Mathf.RoundToInt(progress * taskDrillDown[subtaskName]);
-            if (newSubtaskTaskAmount < currentSubTaskAmount) {
+            int newSubTaskAmount = Mathf.RoundToInt(progress * taskDrillDown[subtaskName]);
+            if (newSubTaskAmount < currentSubTaskAmount) {
                 throw new Exception("progress < currentSubTaskAmount");
             }
-            if (currentSubTaskAmount != newSubtaskTaskAmount) {
+            if (currentSubTaskAmount != newSubTaskAmount) {
                 needToUpdateTexture = true;
-                currentSubTaskAmount = newSubtaskTaskAmount;
+                currentSubTaskAmount = newSubTaskAmount;
             }
         }
 
@@ -140,15 +140,15 @@ namespace WarOfDice
 
             // The texture is 100 columns wide, so each column is one percent of the bar.
             for (int x = 0; x < TEXTURE_WIDTH; x++) {
-                Color newBackgroundColor = backgroundColor;
+                Color columnColor = backgroundColor;
                 if (x < progressPercent) {
-                    newBackgroundColor = barColor;
+                    columnColor = barColor;
                 }
                 for (int y = 0; y < TEXTURE_HEIGHT; y++) {
                     // For a height of 5 this is (y-2)²/4, giving 1, 0.25, 0, 0.25, 1. The bar is
                     // solid in the middle row and fades to clear at the top and bottom.
                     float lerp = Mathf.Pow(y - (TEXTURE_HEIGHT - 1) / 2.0f, 2) / (TEXTURE_HEIGHT - 1);
-                    texture.SetPixel(x, y, Color.Lerp(newBackgroundColor, Color.clear, lerp));
+                    texture.SetPixel(x, y, Color.Lerp(columnColor, Color.clear, lerp));
                 }
             }
             texture.Apply();

@@ -286,8 +286,8 @@ namespace WarOfDice {
                 if (Physics.Raycast(ray, out hit)) {
                     // Objects hit by the ray are matched by name. Only names starting with "area"
                     // map to an area.
-                    String replacement = hit.transform.gameObject.name;
-                    Area area = getAreaByName(replacement);
+                    String hitObjectName = hit.transform.gameObject.name;
+                    Area area = getAreaByName(hitObjectName);
                     if (area != null) {
                         return area;
                     }
@@ -402,10 +402,10 @@ namespace WarOfDice {
         void redeploySelectionUpdate (Area area) {
             if (areaBelongsToCurrentHumanPlayer(area)) {
                 if (lastSelectedArea == null) {
-                    AreaController destAreaController = gameController.areaControllers[area];
-                    if (destAreaController.getDiceCount() > 1) {
-                        selectArea(destAreaController.area);
-                        markAllRedeploymentTargets(destAreaController.area);
+                    AreaController sourceAreaController = gameController.areaControllers[area];
+                    if (sourceAreaController.getDiceCount() > 1) {
+                        selectArea(sourceAreaController.area);
+                        markAllRedeploymentTargets(sourceAreaController.area);
                         messageBoard.showMessage("Select target");
                     }
                     else {
@@ -632,12 +632,11 @@ namespace WarOfDice {
             foreach (AreaController areaController in sortedAreaControllerByGUIOrder()) {
                 areaController.onGUI();
             }
-            int miniMapWidth = 130;
-            int miniMapHeight = miniMapWidth * 2;
+            int miniMapHeight = 130;
+            int miniMapWidth = miniMapHeight * 2;
             int margin = 5;
-            // The rectangle is miniMapHeight wide and miniMapWidth tall, so 260 by 130, drawn at
-            // the bottom left with a margin of 5.
-            GUI.DrawTexture(new Rect(10, GUIConfig.ORIGINAL_HEIGHT - miniMapWidth - margin, miniMapHeight, miniMapWidth), miniMap.getTexture());
+            // The minimap is 260 by 130, drawn at the bottom left with a margin of 5.
+            GUI.DrawTexture(new Rect(10, GUIConfig.ORIGINAL_HEIGHT - miniMapHeight - margin, miniMapWidth, miniMapHeight), miniMap.getTexture());
             if (choosePlayerUI == null) {
                 return;
             }
@@ -682,9 +681,9 @@ namespace WarOfDice {
         List<AreaController> sortedAreaControllerByGUIOrder () {
             List<KeyValuePair<AreaController, float>> dotList = new List<KeyValuePair<AreaController, float>>();
             foreach (AreaController areaController in gameController.areaControllers.Values) {
-                Vector3 areaNormalized = areaController.getDiceStackLocation();
+                Vector3 diceStackLocation = areaController.getDiceStackLocation();
                 Vector3 cameraNormalized = Camera.main.transform.position.normalized;
-                dotList.Add(new KeyValuePair<AreaController, float>(areaController, Vector3.Dot(areaNormalized, cameraNormalized)));
+                dotList.Add(new KeyValuePair<AreaController, float>(areaController, Vector3.Dot(diceStackLocation, cameraNormalized)));
             }
             dotList.Sort((firstPair, nextPair) => {
                 return firstPair.Value.CompareTo(nextPair.Value);
@@ -704,9 +703,9 @@ namespace WarOfDice {
                 int height = 30;
                 var guiStyle = new GUIStyle(guiSkin.label);
                 guiStyle.fontSize = 12;
-                int count = stateMachine.context.currentRound;
-                String roundId = stateMachine.context.history.getLastEvent().getState().getId();
-                GUI.Label(new Rect(xPos, yPos, width, height), "Round " + count + ": " + roundId, guiStyle);
+                int round = stateMachine.context.currentRound;
+                String stateId = stateMachine.context.history.getLastEvent().getState().getId();
+                GUI.Label(new Rect(xPos, yPos, width, height), "Round " + round + ": " + stateId, guiStyle);
             }
         }
 

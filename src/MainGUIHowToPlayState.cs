@@ -18,7 +18,7 @@ namespace WarOfDice
 			if (IMAGE_WIDTH > GUIConfig.ORIGINAL_WIDTH)
 			{
 				IMAGE_WIDTH = GUIConfig.ORIGINAL_WIDTH;
-				IMAGE_HEIGHT = Mathf.RoundToInt(IMAGE_WIDTH / IMAGE_ASPECT_RATIO);;
+				IMAGE_HEIGHT = Mathf.RoundToInt(IMAGE_WIDTH / IMAGE_ASPECT_RATIO);
 				IMAGE_X = (GUIConfig.ORIGINAL_WIDTH - IMAGE_WIDTH) / 2;
 			}
 		}
@@ -140,14 +140,14 @@ namespace WarOfDice
 			float destinationX = nextScreenshotIdx * IMAGE_WIDTH;
 			// Moves 2000 px/s toward the target page. When the remaining distance is at most one
 			// step, it lands exactly and commits the new page.
-			float tempMovementDelta = Mathf.Sign(destinationX - currentX) * movementSpeed * Time.deltaTime;
-			if (Mathf.Abs(currentX - destinationX) <= Mathf.Abs(tempMovementDelta))
+			float movementDelta = Mathf.Sign(destinationX - currentX) * movementSpeed * Time.deltaTime;
+			if (Mathf.Abs(currentX - destinationX) <= Mathf.Abs(movementDelta))
 			{
-				tempMovementDelta = destinationX - currentX;
+				movementDelta = destinationX - currentX;
 				// new current image will fit the center
 				currentScreenshotIdx = nextScreenshotIdx;
 			}				
-			scrollPositionTracker.scrollPosition.x += tempMovementDelta;
+			scrollPositionTracker.scrollPosition.x += movementDelta;
 		}	
 	}
 }

@@ -196,17 +196,17 @@ namespace WarOfDice
 			GUILayout.BeginHorizontal();
 			
 			string currentMap = Maps.getCurrentMap();
-			bool mapIsLocked = !PlayerRankManager.isMapUnlocked(currentMap);
+			bool playerCountLocked = !PlayerRankManager.isMapUnlocked(currentMap);
 			
 			// Once one count is over the rank limit, all higher counts stay locked too, because
-			// mapIsLocked is never cleared.
+			// playerCountLocked is never cleared.
 			while(numPlayers <= maxPlayer)
 			{
 				if (!PlayerRankManager.isMapUnlocked(currentMap) || numPlayers > PlayerRankManager.getRankOnMap(currentMap).maxNumPlayers)
 				{
-					mapIsLocked = true;
+					playerCountLocked = true;
 				}
-				if (mapIsLocked)
+				if (playerCountLocked)
 				{			
 					// draw toggle but we still need something to draw locked map					
 					GUILayout.Toggle(false, "" + numPlayers, buttonStyle, GUILayout.Width(buttonHeight), GUILayout.Height(buttonHeight));
@@ -242,7 +242,7 @@ namespace WarOfDice
 			
 			// The rank hint shows only when the map is unlocked but some counts exceed the rank
 			// limit.
-			if (mapIsLocked && PlayerRankManager.isMapUnlocked(Maps.getCurrentMap()))
+			if (playerCountLocked && PlayerRankManager.isMapUnlocked(Maps.getCurrentMap()))
 			{
 				// draw notification about how to promote ranks if map is locked due to poor ranking
 				labelStyle.fontSize = 16;	
@@ -253,7 +253,6 @@ namespace WarOfDice
 				PlayerRank currentRank = PlayerRankManager.getRankOnMap(Maps.getCurrentMap());
 				if (currentRank.higherRank != null)
 				{
-					PlayerRank nextRank = currentRank.higherRank;
 					GUILayout.Label("Promotion requirement: " + currentRank.promotionCriteria.ToString(), labelStyle);
 				}
 			}

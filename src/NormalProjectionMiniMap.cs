@@ -168,14 +168,14 @@ namespace WarOfDice
 					isNewPixel[each.x][each.y] = false;
 				}
 
-				HashSet<Pixel> td = new HashSet<Pixel>();
+				HashSet<Pixel> nextLayer = new HashSet<Pixel>();
 				foreach (Pixel each in layer) {
 					foreach(Pixel newPixel in expand(each)) {
-						td.Add(newPixel);
+						nextLayer.Add(newPixel);
 					}
 				}
 
-				layer = td;
+				layer = nextLayer;
 			}
 			
 		}

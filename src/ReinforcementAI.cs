@@ -37,17 +37,17 @@ namespace WarOfDice
 				int accWeight = 0;
 				Dictionary<int, AreaController> weightedReinforceArea = new Dictionary<int, AreaController>();
 				foreach(KeyValuePair<AreaController, int> pair in areaWeights){
-					AreaController area = pair.Key;
-					int areaToBeReinforced = areaReinforcement.ContainsKey(area)? areaReinforcement[area]: 0;
+					AreaController areaController = pair.Key;
+					int plannedDice = areaReinforcement.ContainsKey(areaController)? areaReinforcement[areaController]: 0;
 					// check if there is space to add new dice
-					if(gameController.getGameStateTracker().getAreaPopulation(area.area) + areaToBeReinforced 
-						   >= area.area.capacity){
+					if(gameController.getGameStateTracker().getAreaPopulation(areaController.area) + plannedDice 
+						   >= areaController.area.capacity){
 						// area already filled with dice
 						continue;
 					}
 					int weight = pair.Value;
 					accWeight += weight;
-					weightedReinforceArea[accWeight] = area;
+					weightedReinforceArea[accWeight] = areaController;
 				}
 				// if no area needs to be reinforced, end
 				if(accWeight == 0){
@@ -93,19 +93,19 @@ namespace WarOfDice
 		/// </summary>
 		private Dictionary<AreaController, int>  getReinforcementAreaWeight(List <AreaController> areas, Player player){
 			Dictionary<AreaController, int> areaWeights = new Dictionary<AreaController, int>();
-			foreach(AreaController aC in areas){
+			foreach(AreaController areaController in areas){
 				// encourage AI to put dice in its area neighbouring with the enemy
 				// influnced by the enemy area dice count
 				int areaWeight = 1;
 				
-				foreach(Area neighbour in aC.area.getNeighbours()){
+				foreach(Area neighbour in areaController.area.getNeighbours()){
 					if(!gameController.getGameStateTracker().areaIsOwnedByPlayer(neighbour, player) && 
 					   gameController.getGameStateTracker().getAreaOwner(neighbour).getId() >= 0){
 						// put strong weight on the enemy neighbours
 						areaWeight += (gameController.getGameStateTracker().getAreaPopulation(neighbour)*100);
 					}
 				}
-				areaWeights[aC] = areaWeight;
+				areaWeights[areaController] = areaWeight;
 			}
 			return areaWeights;
 		}

@@ -54,10 +54,10 @@ namespace WarOfDice
 		 */
 		public int getBiggestAreaSize(Player player){
 			int biggestAreaSize = 0;
-		    Dictionary<int, HashSet<Area>> map = getPlayerAreaGroups(player);
-		    foreach (HashSet<Area> entry in map.Values) {
-		        if (entry.Count > biggestAreaSize) {
-					biggestAreaSize = entry.Count;
+		    Dictionary<int, HashSet<Area>> areaGroups = getPlayerAreaGroups(player);
+		    foreach (HashSet<Area> areaGroup in areaGroups.Values) {
+		        if (areaGroup.Count > biggestAreaSize) {
+					biggestAreaSize = areaGroup.Count;
 				}
 		    }
 		    return biggestAreaSize;
@@ -91,14 +91,14 @@ namespace WarOfDice
 		/// Walks back to the root and reverses the list, so the first attack comes first.
 		/// </summary>
 		public List<AttackAction> getActionSequence (){
-			List<AttackAction> reversedReversed = new List<AttackAction>();
+			List<AttackAction> actionSequence = new List<AttackAction>();
 			SearchAIState state = this;
 			while(state.parentState != null){
-				reversedReversed.Add(state.transitionAction);
+				actionSequence.Add(state.transitionAction);
 				state = state.parentState;
 			}
-			reversedReversed.Reverse();
-			return reversedReversed;
+			actionSequence.Reverse();
+			return actionSequence;
 		}
 		
 		/// <summary>

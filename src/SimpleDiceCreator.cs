@@ -289,9 +289,9 @@ public class SimpleDiceCreator{
 	/// Converts a 0..1 UV coordinate to a pixel by rounding, e.g. 0.375 * 160 = 60.
 	/// </summary>
 	private static Pixel getTexturePixel(float x, float y, int fullSize){
-		int r = (int) Math.Round((double) x * fullSize);
-		int s = (int) Math.Round((double) y * fullSize);
-		return new Pixel(r, s);
+		int pixelX = (int) Math.Round((double) x * fullSize);
+		int pixelY = (int) Math.Round((double) y * fullSize);
+		return new Pixel(pixelX, pixelY);
 	}
 	
 	/// <summary>
@@ -299,15 +299,15 @@ public class SimpleDiceCreator{
 	/// +x/+y, e.g. size 6 at x = 60 covers 57..62.
 	/// </summary>
 	private static List<Pixel> getPixelsForDot(Pixel center, int size){
-		List<Pixel> l = new List<Pixel>();
+		List<Pixel> dotPixels = new List<Pixel>();
 		
 		for (int i = 0; i < size; i ++){
 			for (int j = 0; j < size; j ++){
-				l.Add(new Pixel(center.x - (size/2) + i, center.y - (size/2) + j));
+				dotPixels.Add(new Pixel(center.x - (size/2) + i, center.y - (size/2) + j));
 			}
 		}
 		
-		return l;
+		return dotPixels;
 	}
 }
 }

@@ -80,7 +80,7 @@ namespace WarOfDice
 				return;
 			}
 
-			float lastMessageAlpha = 1;
+			float currentMessageAlpha = 1;
 			//if the message has not reached the top
 			if (currentMessage.rect.y > top) {
 				float movement = getMovement();
@@ -97,19 +97,19 @@ namespace WarOfDice
 					lastMessage.rect.y +=  movement;
 					// The new message's alpha rises from 0 to 1 as it closes the gap to top. The
 					// old message is drawn with the complementary alpha.
-					lastMessageAlpha = 1 - (currentMessage.rect.y - top) / lastMessage.height;
+					currentMessageAlpha = 1 - (currentMessage.rect.y - top) / lastMessage.height;
 				}
 			}
 			
 			Color originalColor = GUI.color;
-			Color newColor = new Color (originalColor.r, originalColor.g, originalColor.b, lastMessageAlpha);
+			Color newColor = new Color (originalColor.r, originalColor.g, originalColor.b, currentMessageAlpha);
 			GUI.color = newColor;
 			
 			GUI.DrawTexture(currentMessage.rect, labelTexture);
 			GUI.Label(currentMessage.rect, currentMessage.text, style);
 			
 			if (lastMessage != null) {
-				newColor.a = 1 - lastMessageAlpha;
+				newColor.a = 1 - currentMessageAlpha;
 				GUI.color = newColor;
 				GUI.Label(lastMessage.rect, lastMessage.text, style);
 			}

@@ -168,7 +168,7 @@ namespace WarOfDice{
 		/// order.
 		/// </summary>
 		public bool isGameFinished(){
-			return gameController.playerOrder.Count == 1 || areaAllHumanPlayersDefeated();
+			return gameController.playerOrder.Count == 1 || areAllHumanPlayersDefeated();
 		}
 		
 		/// <summary>
@@ -187,7 +187,7 @@ namespace WarOfDice{
 			return null;
 		}
 		
-		private bool areaAllHumanPlayersDefeated(){
+		private bool areAllHumanPlayersDefeated(){
 			foreach (Player player in gameController.getHumanPlayers()){
 				if (gameController.playerOrder.Contains(player))
 					return false;

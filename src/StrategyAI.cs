@@ -11,14 +11,14 @@ namespace WarOfDice
 		private Player player;
 		private List<AttackAction> attackActionSequence;
 		private ConnectionStrategy connectionStrategy;
-		private ExpansionStrategy expendStrategy;
+		private ExpansionStrategy expansionStrategy;
 		private bool isThinkingFlag;
 		public StrategyAI(GameStateTracker gameStateTracker, Player player){
 			this.gameStateTracker = gameStateTracker;
 			this.player = player;
 			float maxDeviationFactor = 0.5f;
 			this.connectionStrategy = new ConnectionStrategy(player, maxDeviationFactor);
-			this.expendStrategy = new ExpansionStrategy(player);
+			this.expansionStrategy = new ExpansionStrategy(player);
 		}
 		
 		public void reset(){
@@ -65,12 +65,12 @@ namespace WarOfDice
 			if(attackActionSequence != null){
 				Debug.Log("connectionStrategy returns a plan, execute");
 			}else{
-				Debug.Log("connectionStrategy returns a null plan, try expendStrategy");
-				attackActionSequence = expendStrategy.generatePlan(state);
+				Debug.Log("connectionStrategy returns a null plan, try expansionStrategy");
+				attackActionSequence = expansionStrategy.generatePlan(state);
 				if(attackActionSequence == null){
-					Debug.Log("expendStrategy returns a null plan, no action");
+					Debug.Log("expansionStrategy returns a null plan, no action");
 				}else{
-					Debug.Log("expendStrategy returns a plan, execute");
+					Debug.Log("expansionStrategy returns a plan, execute");
 				}
 			}
 			isThinkingFlag = false;

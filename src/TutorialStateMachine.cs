@@ -37,20 +37,20 @@ namespace WarOfDice{
 			// Every WAIT self-loop keeps a state active until it returns DONE or another result.
 			addTransition(initState, GameState.WAIT, initState);
 			
-			GameState waitForAttackState = createHumanPlayerSingleAttackState(initState);
+			GameState firstAttackState = createHumanPlayerSingleAttackState(initState);
 			
-			GameState promptSecondAttack = createPostFirstAttackMessageState(waitForAttackState);
+			GameState promptSecondAttack = createPostFirstAttackMessageState(firstAttackState);
 			
-			GameState attackState2 = createHumanPlayerSingleAttackState(promptSecondAttack);
+			GameState secondAttackState = createHumanPlayerSingleAttackState(promptSecondAttack);
 			// After the second attack, only ending the turn is left: the button appears and area
 			// selection is turned off.
-			attackState2.postStateAction = delegate() {
+			secondAttackState.postStateAction = delegate() {
 				TutorialController.SHOW_END_TURN_BTN = true;
 				TutorialController.AREA_SELECTION_ENABLED = false;
 			};
 			
-			GameState noActionState1 = new GetAttackAction(context);
-			addTransition(attackState2, GameState.DONE, noActionState1);
+			GameState waitForEndTurnState = new GetAttackAction(context);
+			addTransition(secondAttackState, GameState.DONE, waitForEndTurnState);
 			
 			TutorialMessageState promptEndTurnStage = new TutorialMessageState("PromptEndTurn", 
 				getDefaultMessageTop(), getDefaultMessageWidth(), 0, 
@@ -59,15 +59,15 @@ namespace WarOfDice{
 
 			// The prompt has no OK button, so this state is left through NO_ACTION when the player
 			// ends the turn, not by a click.
-			noActionState1.setGUIBehavior(promptEndTurnStage);
+			waitForEndTurnState.setGUIBehavior(promptEndTurnStage);
 			
-			addTransition(noActionState1, GameState.WAIT, noActionState1);
-			noActionState1.postStateAction = delegate() {
+			addTransition(waitForEndTurnState, GameState.WAIT, waitForEndTurnState);
+			waitForEndTurnState.postStateAction = delegate() {
 				TutorialController.AREA_SELECTION_ENABLED = true;
 			};
 			
 			GameState bringReinforcementState = new BringReinforcement(context);
-			addTransition(noActionState1, GetAttackAction.NO_ACTION, bringReinforcementState);
+			addTransition(waitForEndTurnState, GetAttackAction.NO_ACTION, bringReinforcementState);
 			addTransition(bringReinforcementState, GameState.WAIT, bringReinforcementState);
 			
 			GameState aiAttackState = createAIFirstAttackState(bringReinforcementState);
@@ -187,14 +187,14 @@ namespace WarOfDice{
 			addTransition(bringReinforcementState, GameState.DONE, hintAreaConnection);
 			addTransition(hintAreaConnection, GameState.WAIT, hintAreaConnection);
 			
-			TutorialMesageBuilder moveFinishedMsgBuilder = new TutorialMesageBuilder(guiSkin, context);
+			TutorialMesageBuilder fightToVictoryMsgBuilder = new TutorialMesageBuilder(guiSkin, context);
 			
 			defaultTop = getDefaultMessageTop();
 			defaultWidth = getDefaultMessageWidth();
 			defaultHeight = 0;
-			moveFinishedMsgBuilder.addMessage("fightToVictory", defaultTop, defaultWidth, defaultHeight, "Now, destroy all your emenies. ");
+			fightToVictoryMsgBuilder.addMessage("fightToVictory", defaultTop, defaultWidth, defaultHeight, "Now, destroy all your emenies. ");
 			
-			GameState fightToVictoryMsgState = moveFinishedMsgBuilder.build();
+			GameState fightToVictoryMsgState = fightToVictoryMsgBuilder.build();
 			addTransition(hintAreaConnection, GameState.DONE, fightToVictoryMsgState);
 			addTransition(fightToVictoryMsgState, GameState.WAIT, fightToVictoryMsgState);
 
@@ -214,13 +214,13 @@ namespace WarOfDice{
 		/// human or neutral areas stay neutral.
 		/// </summary>
 		private void turnNeutralAreasToFriendly(){
-			GameStateTracker gameState = context.gameController.getGameStateTracker();
+			GameStateTracker gameStateTracker = context.gameController.getGameStateTracker();
 			foreach (AreaController areaController in context.gameController.areaControllers.Values){
-					if (gameState.areaIsOwnedByPlayer(areaController.area, GameController.NEUTRAL_PLAYER)){
+					if (gameStateTracker.areaIsOwnedByPlayer(areaController.area, GameController.NEUTRAL_PLAYER)){
 						// must be neighbor with AI player
 						bool hasAIAdjacentArea = false;
 						foreach (Area neighbor in areaController.area.getNeighbours()){
-							if (gameState.areaIsOwnedByPlayer(neighbor, aiPlayer)){
+							if (gameStateTracker.areaIsOwnedByPlayer(neighbor, aiPlayer)){
 								hasAIAdjacentArea = true;
 								break;
 							}
@@ -229,7 +229,7 @@ namespace WarOfDice{
 							// The area is locked during the swap and unlocked afterwards.
 							areaController.area.isLocked = true;
 							areaController.destroyAsDefender(humanPlayer, true);
-							gameState.setPopulation(areaController.area, humanPlayer, 4);
+							gameStateTracker.setPopulation(areaController.area, humanPlayer, 4);
 							areaController.addDiceToArea(false, 4, true, true);
 							areaController.area.isLocked = false;
 						}
@@ -238,15 +238,15 @@ namespace WarOfDice{
 		}
 		
 		private GameState createSelectAttackTargetMessageState(){
-			GameState attackAction = new GetAttackAction(context);
-			addTransition(attackAction, GameState.WAIT, attackAction);
+			GameState getAttackActionState = new GetAttackAction(context);
+			addTransition(getAttackActionState, GameState.WAIT, getAttackActionState);
 			// Two ways to attack
 			string message = "1. Touch the area with your green dice. You will attack from this area. "
 				+ "\n2. Touch an adjacent area with red dice. This will be your target.";
 			TutorialMessageState getAttackActionMessage = new TutorialMessageState("SelectFirstAttackTarget", 
 				getDefaultMessageTop(), getDefaultMessageWidth(), 0, message, guiSkin, false);
-			attackAction.setGUIBehavior(getAttackActionMessage);
-			return attackAction;
+			getAttackActionState.setGUIBehavior(getAttackActionMessage);
+			return getAttackActionState;
 		}
 		
 		private GameState createIntroductionGUIState(){
@@ -268,27 +268,27 @@ namespace WarOfDice{
 			defaultWidth = getDefaultMessageWidth();
 			defaultHeight = 0;
 			builder.addMessage("whereAmI", defaultTop, defaultWidth, defaultHeight, "You control green dice in this tutorial. ");
-			GameState g1 = builder.build();
-			g1.preStateAction = delegate() {
+			GameState whereAmIMsgState = builder.build();
+			whereAmIMsgState.preStateAction = delegate() {
 				context.gameController.blinkHumanPlayerAreas(humanPlayer);
 			};
-			addTransition(welcomeMsgState, GameState.DONE, g1);
-			addTransition(g1, GameState.WAIT, g1);
+			addTransition(welcomeMsgState, GameState.DONE, whereAmIMsgState);
+			addTransition(whereAmIMsgState, GameState.WAIT, whereAmIMsgState);
 
 			builder = new TutorialMesageBuilder(guiSkin, context);
 			defaultTop = getDefaultMessageTop();
 			defaultWidth = getDefaultMessageWidth();
 			defaultHeight = 0;
 			builder.addMessage("whereIsEnemy", defaultTop, defaultWidth, defaultHeight, "Red is your enemy. ");
-			GameState g2 = builder.build();
+			GameState whereIsEnemyMsgState = builder.build();
 			// Earlier blinking is stopped before the next player's areas blink, so only one set
 			// blinks at a time.
-			g2.preStateAction = delegate() {
+			whereIsEnemyMsgState.preStateAction = delegate() {
 					context.gameController.stopBlinking();
 					context.gameController.blinkPlayerAreas(aiPlayer);
 			};
-			addTransition(g1, GameState.DONE, g2);
-			addTransition(g2, GameState.WAIT, g2);
+			addTransition(whereAmIMsgState, GameState.DONE, whereIsEnemyMsgState);
+			addTransition(whereIsEnemyMsgState, GameState.WAIT, whereIsEnemyMsgState);
 
 			builder = new TutorialMesageBuilder(guiSkin, context);
 			defaultTop = getDefaultMessageTop();
@@ -303,7 +303,7 @@ namespace WarOfDice{
 			neutral.postStateAction = delegate() {
 					context.gameController.stopBlinking();
 			};
-			addTransition(g2, GameState.DONE, neutral);
+			addTransition(whereIsEnemyMsgState, GameState.DONE, neutral);
 			addTransition(neutral, GameState.WAIT, neutral);
 
 			builder = new TutorialMesageBuilder(guiSkin, context);
