@@ -30,8 +30,8 @@ namespace WarOfDice{
 		}
 
 		/// <summary>
-		/// numContinents is the number of continents: connected groups of whole areas of about
-		/// equal area count. On Concentrated maps each player starts on a continent of its own.
+		/// Groups the areas into numContinents continents: connected groups of whole areas of
+		/// about equal area count. On Concentrated maps each player starts on a continent of its own.
 		/// </summary>
 		public IMap randomMap(int numContinents, LoadingBar loadingBar){
 			Dictionary<int, Polygon> tiles = new BuckyBall3(loadingBar).getTiles();
